@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class CriticalHitItem : Item
+{
+    public Sprite CriticalHitIcon;
+    
+    /// <summary>
+    /// Refused while CritUp is already active, so the boost cannot stack.
+    /// </summary>
+    public override bool CanUse(Monster monser, Monster opponent)
+    {
+        return !monser.HasStatusEffect("CritUp");
+    }
+
+    public override bool UsableInBattle()
+    {
+        return true;
+    }
+
+    public override bool UsableOutsideBattle()
+    {
+        return false;
+    }
+}

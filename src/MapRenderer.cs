@@ -1,0 +1,301 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Draggable tournament map: tracks the selected flag, keeps the world within a z range and eases
+/// back onto the selected flag when not dragging.
+/// </summary>
+public class MapRenderer : MonoBehaviour
+{
+	[SerializeField]
+	private TournamentFlag[] tournamentFlags;
+
+	private TournamentFlag currentFlag;
+
+	[SerializeField]
+	private Transform worldHolder;
+
+	[SerializeField]
+	private Transform cameraHolder;
+
+	[SerializeField]
+	private float minMapY;
+
+	[SerializeField]
+	private float maxMapY;
+
+	private bool dragging;
+
+	public Action FlagChanged;
+
+	private Vector2 lastPosition;
+
+	[SerializeField]
+	private Transform cameraFocusPoint;
+
+	public TournamentFlag CurrentFlag => currentFlag;
+
+	private void Awake()
+	{
+		// The first array entry is the initial selection, so tournamentFlags must not be empty.
+		currentFlag = tournamentFlags[0];
+		currentFlag.SetSelected(true);
+		base.transform.position = Vector3.zero;
+		TournamentFlag[] array = tournamentFlags;
+		foreach (TournamentFlag tournamentFlag in array)
+		{
+			tournamentFlag.SetMap(this);
+		}
+	}
+
+	/// <summary>
+	/// GetR, GetG and GetB map the integer part of time to a channel that is full, ramping with the
+	/// fractional part, or off.
+	/// </summary>
+	private float GetR(float time)
+	{
+		switch ((int)time)
+		{
+		case 1:
+		case 3:
+		case 4:
+			return 1f;
+		case 0:
+		case 2:
+		case 5:
+			return time - (float)(int)time;
+		default:
+			return 0f;
+		}
+	}
+
+	private float GetG(float time)
+	{
+		switch ((int)time)
+		{
+		case 2:
+		case 3:
+		case 7:
+			return 1f;
+		case 1:
+		case 6:
+		case 8:
+			return time - (float)(int)time;
+		default:
+			return 0f;
+		}
+	}
+
+	private float GetB(float time)
+	{
+		switch ((int)time)
+		{
+		case 5:
+		case 8:
+			return 1f;
+		case 3:
+		case 4:
+		case 7:
+			return time - (float)(int)time;
+		default:
+			return 0f;
+		}
+	}
+
+	public void GoToLeftTournament()
+	{
+		// Selection order matters: the old flag is deselected before listeners run, and the new
+		// one is selected after.
+		if (currentFlag.LeftTarget != null)
+		{
+			currentFlag.SetSelected(selected: false);
+			currentFlag = currentFlag.LeftTarget;
+			if (this.FlagChanged != null)
+			{
+				this.FlagChanged();
+			}
+			currentFlag.SetSelected(selected: true);
+		}
+	}
+
+	internal void SetCurrentTournamentFlag(TournamentFlag tournamentFlag)
+	{
+		currentFlag.SetSelected(selected: false);
+		currentFlag = tournamentFlag;
+		if (this.FlagChanged != null)
+		{
+			this.FlagChanged();
+		}
+		currentFlag.SetSelected(selected: true);
+	}
+
+	public void GoToRightTournament()
+	{
+		if (currentFlag.RightTarget != null)
+		{
+			currentFlag.SetSelected(selected: false);
+			currentFlag = currentFlag.RightTarget;
+			if (this.FlagChanged != null)
+			{
+				this.FlagChanged();
+			}
+			currentFlag.SetSelected(selected: true);
+		}
+	}
+
+	internal void SetDefaultTournament(Tournaments.Tournament targetTournament, bool panToNextTournament)
+	{
+		StartCoroutine(SetTournament(targetTournament, panToNextTournament));
+	}
+
+	private System.Collections.IEnumerator SetTournament(Tournaments.Tournament targetTournament, bool panToNextTournament)
+	{
+		if (targetTournament == null)
+		{
+			// Walks backwards so the last assignment is the lowest-index incomplete tournament. If
+			// all are complete the target stays null and the selection is left unchanged.
+			for (int num = tournamentFlags.Length - 1; num >= 0; num--)
+			{
+				Tournaments.Tournament tournament = Tournaments.Instance.TournamentList[tournamentFlags[num].GetTournamentID()];
+				if (!tournament.Completed)
+				{
+					targetTournament = tournament;
+				}
+			}
+		}
+		if (targetTournament != null)
+		{
+			currentFlag.SetSelected(selected: false);
+			TournamentFlag[] array = tournamentFlags;
+			foreach (TournamentFlag tournamentFlag in array)
+			{
+				// No break, so if several flags share a tournament the last match wins and
+				// FlagChanged fires once per match.
+				if (Tournaments.Instance.TournamentList[tournamentFlag.GetTournamentID()] == targetTournament)
+				{
+					currentFlag = tournamentFlag;
+					if (this.FlagChanged != null)
+					{
+						this.FlagChanged();
+					}
+				}
+			}
+			// Centres the world on the chosen flag immediately instead of easing there.
+			worldHolder.localPosition = -currentFlag.transform.localPosition;
+			currentFlag.SetSelected(selected: true);
+		}
+		if (panToNextTournament && currentFlag.RightTarget != null)
+		{
+			currentFlag.ExtendPath();
+			// Waits one second after ExtendPath before moving the selection on, leaving time for
+			// the path to show.
+			yield return new WaitForSeconds(1f);
+			currentFlag.SetSelected(selected: false);
+			currentFlag = currentFlag.RightTarget;
+			if (this.FlagChanged != null)
+			{
+				this.FlagChanged();
+			}
+			currentFlag.SetSelected(selected: true);
+		}
+	}
+
+	public void OnDrag(PointerEventData eventData)
+	{
+		// Only moving pointers count, so a held but still finger neither pans nor starts a drag.
+		if (!eventData.IsPointerMoving())
+		{
+			return;
+		}
+		if (dragging)
+		{
+			// The first event only records lastPosition; movement is applied from the second event
+			// on. Dividing by Screen.width makes a full-width swipe move 20 units whatever the
+			// resolution.
+			Vector2 vector = (eventData.position - lastPosition) / Screen.width * 20f;
+			worldHolder.Translate(vector.x, 0f, vector.y);
+			// Map limits apply to local z only; x is never clamped here.
+			if (worldHolder.transform.localPosition.z < minMapY)
+			{
+				worldHolder.transform.localPosition = new Vector3(worldHolder.transform.localPosition.x, worldHolder.transform.localPosition.y, minMapY);
+			}
+			else if (worldHolder.transform.localPosition.z > maxMapY)
+			{
+				worldHolder.transform.localPosition = new Vector3(worldHolder.transform.localPosition.x, worldHolder.transform.localPosition.y, maxMapY);
+			}
+			UpdateNearestFlag();
+		}
+		dragging = true;
+		lastPosition = eventData.position;
+	}
+
+	internal bool CanLeft()
+	{
+		return currentFlag.LeftTarget != null;
+	}
+
+	internal bool CanRight()
+	{
+		return currentFlag.RightTarget != null;
+	}
+
+	private void UpdateNearestFlag()
+	{
+		TournamentFlag tournamentFlag = currentFlag;
+		// Starting from the current flag's distance means a tie keeps the current selection.
+		float offset = GetFlagOffset(cameraHolder, currentFlag.transform);
+		TournamentFlag[] array = tournamentFlags;
+		foreach (TournamentFlag tournamentFlag2 in array)
+		{
+			float flagOffset = GetFlagOffset(cameraHolder, tournamentFlag2.transform);
+			if (flagOffset < offset)
+			{
+				offset = flagOffset;
+				tournamentFlag = tournamentFlag2;
+			}
+		}
+		if (tournamentFlag != currentFlag)
+		{
+			currentFlag.SetSelected(selected: false);
+			currentFlag = tournamentFlag;
+			currentFlag.SetSelected(selected: true);
+			if (this.FlagChanged != null)
+			{
+				this.FlagChanged();
+			}
+		}
+	}
+
+	internal void HandleClick(Vector2 touchPosition)
+	{
+	}
+
+	/// <summary>
+	/// origin is not used; distance is always measured from cameraFocusPoint.
+	/// </summary>
+	private float GetFlagOffset(Transform origin, Transform target)
+	{
+		Vector3 position = target.position;
+		Vector3 position2 = cameraFocusPoint.position;
+		return (position2 - position).magnitude;
+	}
+
+	public void EndDrag(PointerEventData eventData)
+	{
+		dragging = false;
+	}
+
+	private void Update()
+	{
+		if (!dragging)
+		{
+			// Moves a deltaTime fraction of the remaining gap each frame, so it eases in and slows
+			// as it nears the flag.
+			Vector3 vector = CurrentFlag.transform.position - cameraHolder.position;
+			float x = worldHolder.position.x - vector.x * Time.deltaTime;
+			float z = worldHolder.position.z - vector.z * Time.deltaTime;
+			worldHolder.position = new Vector3(x, worldHolder.transform.position.y, z);
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Wraps a tile by two widths once its world x passes ±ParallaxWidth, so a pair of tiles can loop
+/// endlessly.
+/// </summary>
+public class MapTile : MonoBehaviour
+{
+	private Vector3 startPosition;
+
+	public float ParallaxWidth;
+
+	private void Awake()
+	{
+		startPosition = base.transform.position;
+	}
+
+	private void Update()
+	{
+		if (base.transform.position.x > ParallaxWidth)
+		{
+			// Checks world x but shifts local x; these only match when the parent is unscaled and
+			// unrotated.
+			base.transform.localPosition -= new Vector3(ParallaxWidth * 2f, 0f, 0f);
+		}
+		else if (base.transform.position.x < 0f - ParallaxWidth)
+		{
+			base.transform.localPosition += new Vector3(ParallaxWidth * 2f, 0f, 0f);
+		}
+	}
+}

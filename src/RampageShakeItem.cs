@@ -1,0 +1,34 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Fills rampage by 2; usable while RampagePerc is under 2, so also at a full bar of 1.
+/// </summary>
+public class RampageShakeItem : Item
+{
+    public override bool CanUse(Monster monster, Monster opponent)
+    {
+        return monster.RampagePerc < 2f;
+    }
+
+    public override IEnumerator DoAction(Monster monster, Monster opponent)
+    {
+        // The base iterator is created but not run, so the base action's body does not execute
+        // here.
+        base.DoAction(monster, opponent);
+        monster.FillRampage(2);
+
+        yield return new WaitForEndOfFrame();
+    }
+
+    public override bool UsableInBattle()
+    {
+        return true;
+    }
+
+    public override bool UsableOutsideBattle()
+    {
+        return false;
+    }
+}

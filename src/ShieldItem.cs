@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// A shield is usable only while the user's monster has none active.
+/// </summary>
+public class ShieldItem : Item
+{
+    public Sprite ShieldIcon;
+
+    public override bool CanUse(Monster monser, Monster opponent)
+    {
+        return !monser.HasStatusEffect("Shield");
+    }
+
+    public override bool UsableInBattle()
+    {
+        return true;
+    }
+
+    public override bool UsableOutsideBattle()
+    {
+        return false;
+    }
+}
