@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class BaseBar : MonoBehaviour {
     public void MonsterPressed () {
-        MenuManager.Instance.ShowCharacterSelectScreen ();
+        MenuManager.Instance.ShowCharacterSelectScreen (null, 0);
     }
 
     public void MapPressed () {

@@ -369,15 +369,15 @@ public class BattleScreen : Menu
     }
 
     /// <summary>
-    /// Unlike ItemCoroutine, DoAction is called without being started as a coroutine, and no item
-    /// is consumed here. The caller is the enemy AI turn, which restores the phase.
+    /// Like ItemCoroutine, DoAction runs as a coroutine, but no item is consumed here. The caller is
+    /// the enemy AI turn, which restores the phase.
     /// </summary>
     public IEnumerator EnemyItemUse(Item item)
     {
         this.CurrentTurnPhase = TurnPhase.WaitForItem;
         MenuManager.Instance.HideTop();
         this.itemPanel.gameObject.SetActive(false);
-        item.DoAction(this.enemyMonster, this.myMonster);
+        yield return this.StartCoroutine(item.DoAction(this.enemyMonster, this.myMonster));
         BattleLog.Instance.SetNextLine(this.enemyMonster.CharacterName + " 使用了 " + item.DisplayName);
 
         if (item.EffectOnMe.Length > 0)

@@ -324,8 +324,8 @@ public class CharacterInfoScreen : MonoBehaviour
     {
         int amount = item.GetRewardAmount();
 
-        // Runs as a separate coroutine, so the level check below sees the level before the XP
-        // animation finishes raising it.
+        // Runs as a separate coroutine; it adds the XP before animating, so the level check below
+        // sees the new level.
         StartCoroutine(xpInfoBar.IncreaseMonsterXP(monsterRenderer.MonsterInstance, amount, statsTxt, monsterRenderer));
 
         // Re-evaluated after a boost so the button hides when max level is reached.

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Tournaments;
+using static Tournaments;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -328,6 +328,7 @@ public class CharacterSelectScreen : Menu
 		}
 		else
 		{
+			MenuManager.Instance.ShowMonsterMenuMonsterSelect(monster);
 		}
 	}
 

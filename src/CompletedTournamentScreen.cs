@@ -1,4 +1,4 @@
-using Tournaments;
+using static Tournaments;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,6 +28,7 @@ public class CompletedTournamentScreen : Menu
         base.MyEnable();
         openedBox = false;
         continueBtn.SetActive(false);
+        claimPrize.text = levelUpRewardRenderer.topText;
     }
 
     /// <summary>
@@ -38,12 +39,13 @@ public class CompletedTournamentScreen : Menu
     {
         if (!openedBox)
         {
-            gameObject.SetActive(false);
             continueBtn.SetActive(true);
             openedBox = true;
             SaveData.Money += tournament.CoinReward;
             SaveData.FreeEggs += tournament.EggReward;
             SaveData.Gems += tournament.GemReward;
+            levelUpRewardRenderer.OpenBox(tournament.CoinReward, tournament.EggReward, tournament.GemReward, tournament.RandomItemReward);
+            claimPrize.text = levelUpRewardRenderer.topText;
         }
     }
 

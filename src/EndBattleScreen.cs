@@ -1,4 +1,4 @@
-using DG.Tweening; using System.Collections; using System.Collections.Generic; using System; using UnityEngine; using UnityEngine.UI; using Tournaments; using PluginInterface; using TMPro;
+using DG.Tweening; using System.Collections; using System.Collections.Generic; using System; using UnityEngine; using UnityEngine.UI; using static Tournaments; using static PluginInterface; using TMPro;
 
 /// <summary>
 /// Menu controlling who won, battle stats, and rewards
@@ -144,6 +144,7 @@ public class EndBattleScreen : Menu
     {
         base.MyEnable();
         rematchClicked = false;
+        collectButton.gameObject.SetActive(false);
         AVAchievementManager.Instance.ResetOneRunAchievements();
     }
 
@@ -461,13 +462,13 @@ public class EndBattleScreen : Menu
 
 
 
-            // The amount is shown in text only: its slot is never turned on here, and no player XP
-            // is added in this method.
             int playerXpReward = tournament.Rounds[roundNumber].PlayerXPReward;
 
             if (playerXpReward != 0)
             {
                 playerXpRewardText.text = "x" + playerXpReward.ToString("N0");
+                playerXpRewardSlot.SetActive(true);
+                StartCoroutine(playerLevelBar.AddPlayerXP(playerXpReward));
 
                 while (playerLevelBar.AddingXP && !skipDisplayInformation)
                 {
@@ -493,6 +494,13 @@ public class EndBattleScreen : Menu
 
             eggRewardText.text = "x" + 1;
             eggRewardSlot.SetActive(true);
+        }
+
+        // Winning the last round for the first time completes the tournament: collect leads to its
+        // complete screen.
+        if (firstWin && tournament.Completed)
+        {
+            collectButton.gameObject.SetActive(true);
         }
 
         // The interstitial and continue button are skipped while the collect button is showing.
@@ -618,6 +626,8 @@ public class EndBattleScreen : Menu
         if (playerXpReward != 0)
         {
             playerXpRewardText.text = "x" + playerXpReward.ToString("N0");
+            playerXpRewardSlot.SetActive(true);
+            StartCoroutine(playerLevelBarTraining.AddPlayerXP(playerXpReward));
 
             while (playerLevelBarTraining.AddingXP && !skipDisplayInformation)
             {
@@ -688,6 +698,11 @@ public class EndBattleScreen : Menu
     public void ReturnToTournamentInfoScreen()
     {
         MenuManager.Instance.ShowTournamentInfoScreen(tournament);
+    }
+
+    public void CollectClicked()
+    {
+        MenuManager.Instance.ShowTournamentCompleteScreen(tournament);
     }
 
     IEnumerator ShowXPTutorial()

@@ -325,6 +325,7 @@ public class MenuManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        currentMenu.MyUpdate();
     }
 
     /// <summary>

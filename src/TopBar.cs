@@ -50,10 +50,12 @@ public class TopBar : MonoBehaviour
 
     public void MoreCoinsPress()
     {
+        MenuManager.Instance.ShowIAPScreen();
     }
 
     public void MoreGemsPressed()
     {
+        MenuManager.Instance.ShowIAPScreen();
     }
 
     internal void EnableBackButton(bool canPressBack)

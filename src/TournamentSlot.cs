@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Tournaments;
+using static Tournaments;
 
 /// <summary>
 /// One tournament round row; its look depends on where the round number sits against tournament
