@@ -1,7 +1,11 @@
 // The command interpreter: starts a game on the stand-in engine, runs frames on simulated time with
 // a fixed step, plays typed commands as a finger would and prints what the player sees.
 // Commands: show | tap PATH | hold PATH SECONDS | touch left|right | drag PATH DX DY |
-// slide PATH VALUE | pick PATH INDEX | wait SECONDS | pause | resume | quit
+// slide PATH VALUE | pick PATH INDEX | wait SECONDS | back | pause | resume | quit
+// Output: show prints `screen`, `panel`, `msgbox`, then per visible object in scene order `text`,
+// `image` (named sprites: portraits, type icons...), `bar` (fill 0..1), `slider`, `dropdown` and
+// `button` (" (off)" when it can't be pressed) lines; other commands print `error: ...` for a wrong
+// path or command, `exception: ...` when a game script threw, `url ...` for opened links, `quit`.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,6 +24,7 @@ public class Game
 	public const float SettleTime = 0.5f;
 
 	readonly StringBuilder output = new StringBuilder();
+	int urlsSeen;
 
 	public bool Quit { get; private set; }
 
@@ -27,6 +32,12 @@ public class Game
 	public static Game Start(string saveDir, int seed, string version = null)
 	{
 		StandInEngine.Reset();
+		// The game's static events and product list would outlive a game started in this process.
+		Monster.MonsterUnlocked = null;
+		EnergyRefiller.EnergyRefresh = null;
+		TrainingRefiller.TrainingRefresh = null;
+		SaveData.PlayerLevelChanged = null;
+		PluginInterface.products = null;
 		if (version != null)
 		{
 			StandInEngine.AppVersion = version;
@@ -113,6 +124,10 @@ public class Game
 				Need(w, 3);
 				Pick(Find(Join(w, 1, w.Length - 1)), (int)Number(w[w.Length - 1]));
 				break;
+			case "back":
+				// The device's back key, on any screen: what the top bar's back button calls.
+				MenuManager.Instance.BackPressed();
+				break;
 			case "pause":
 				StandInEngine.SendApplicationFocus(false);
 				StandInEngine.SendApplicationPause(true);
@@ -129,6 +144,11 @@ public class Game
 				throw new CommandError("unknown command '" + cmd + "'");
 		}
 		Wait(SettleTime);
+		// Links the game opened (Application.OpenURL) go to the browser; say so.
+		for (; urlsSeen < StandInEngine.OpenedUrls.Count; urlsSeen++)
+		{
+			Print("url " + StandInEngine.OpenedUrls[urlsSeen]);
+		}
 		if (StandInEngine.QuitRequested)
 		{
 			Print("quit");
@@ -253,7 +273,9 @@ public class Game
 			throw new CommandError(PathOf(go) + " is not shown");
 		}
 		GameObject box = MsgBoxPanel();
-		if (box != null && box.activeInHierarchy && !IsUnder(go, box))
+		// The top bar's back button also stands for the device's back key, which works over the box.
+		bool deviceBack = MenuManager.Instance != null && go == Ui.Get<Button>(MenuManager.Instance.MenuTopBar, "backButton").gameObject;
+		if (box != null && box.activeInHierarchy && !IsUnder(go, box) && !deviceBack)
 		{
 			throw new CommandError("the message box is in front of " + PathOf(go));
 		}

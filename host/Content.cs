@@ -220,8 +220,18 @@ public partial class Content
 			GameObject go = Obj(type.ToString(), m.transform, new Vector3(0, 1, 2.5f));
 			go.SetActive(false);
 			Particles("Particles", go.transform);
-			go.AddComponent<SleepAfterSeconds>();
-			Set(go.GetComponent<SleepAfterSeconds>(), "secondsBeforeSleep", 1f);
+			if (type == AttackEffectManager.AttackEffects.FIRE_RAIN)
+			{
+				// the rain hides itself once its animation leaves "Rain"
+				Animator rain = Add<Animator>("Rain", go.transform);
+				rain.StandInEntryState = "Rain";
+				rain.StandInStateLength = 1.5f;
+				go.AddComponent<RainFire>();
+			}
+			else
+			{
+				Set(go.AddComponent<SleepAfterSeconds>(), "secondsBeforeSleep", 1f);
+			}
 			effects.Add(new AttackEffectManager.Effect { Type = type, EffectObject = go });
 		}
 		Set(m, "effects", effects.ToArray());

@@ -380,7 +380,10 @@ public partial class Content
 			Set(flag, "tournament", Tournaments.TournamentList[i]);
 			Set(flag, "pathRenderer", Path("Path", flag.transform));
 			Set(flag, "completedPathRenderer", Path("CompletedPath", flag.transform));
-			Set(flag, "pin", Obj("Pin", flag.transform, new Vector3(0, 2, 0)));
+			// the pointer over the selected flag bounces
+			GameObject pin = Obj("Pin", flag.transform, new Vector3(0, 2, 0));
+			pin.AddComponent<BouncePointer>();
+			Set(flag, "pin", pin);
 			GameObject touch = Obj("TouchPoint", flag.transform);
 			MeshFilter mesh = touch.AddComponent<MeshFilter>();
 			mesh.sharedMesh = Quad();

@@ -78,6 +78,8 @@ public partial class GameSceneBuilder
 		topBar = BuildTopBar();
 		baseBar = BuildBaseBar();
 		GameObject adAdjuster = Root("AdAdjuster", false);
+		// The room kept for the ad service's banner, shown on the screens that allow one.
+		Ui.Label("Banner", adAdjuster, "Ad banner");
 
 		characterInfo = BuildCharacterInfoScreen();
 		refillEnergyPanel = BuildRefillEnergyPanel();
@@ -189,9 +191,10 @@ public partial class GameSceneBuilder
 
 	BattleIntroLines BuildIntroLines()
 	{
-		GameObject go = Root("IntroLines", true);
+		// Speed lines over the battle (the only screen that plays them), three frames.
+		GameObject go = Ui.Obj("IntroLines", battleScreen.gameObject);
 		BattleIntroLines lines = go.AddComponent<BattleIntroLines>();
-		Ui.Set(lines, "sprites", new Sprite[] { Ui.Sprite(""), Ui.Sprite(""), Ui.Sprite("") });
+		Ui.Set(lines, "sprites", new Sprite[] { Ui.Sprite("lines1"), Ui.Sprite("lines2"), Ui.Sprite("lines3") });
 		Image image = go.AddComponent<Image>();
 		Ui.Set(lines, "image", image);
 		lines.enabled = false;

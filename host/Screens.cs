@@ -119,7 +119,7 @@ public partial class GameSceneBuilder
 		s.CharacterSelectSmallButtonPrefab = CharacterSelectButtonPrefab("CharacterSelectSmallButton", true);
 		Ui.Set(s, "hatchButtonPrefab", HatchButtonPrefab());
 
-		GameObject tutorial = Overlay(Ui.Label("TypeTutorial", go, "Red beats Green, Green beats Blue, Blue beats Red", false));
+		GameObject tutorial = Overlay(Ui.Label("TypeTutorial", go, "Red beats Blue, Blue beats Green, Green beats Yellow, Yellow beats Red; Purple beats all", false));
 		Ui.Button("CloseButton", tutorial, s.CloseTutorial);
 		Ui.Set(s, "typeTutorial", tutorial);
 		return s;

@@ -227,21 +227,23 @@ public partial class GameSceneBuilder
 		Ui.Set(s, "monsterName", Ui.Text("MonsterName", go));
 		Ui.Set(s, "statsText", Ui.Text("Stats", go));
 		GameObject xp = Ui.Obj("XPBar", go);
-		Ui.Set(s, "xpBar", BuildInfoBar(xp));
-		Ui.Set(s, "levelTxt", Ui.Text("Level", xp));
-		Ui.Set(s, "nextLevelTxt", Ui.Text("NextLevel", xp));
+		InfoBar xpBar = BuildInfoBar(xp);
+		Ui.Set(s, "xpBar", xpBar);
+		Ui.Set(s, "levelTxt", xpBar.LevelText = Ui.Text("Level", xp));
+		Ui.Set(s, "nextLevelTxt", xpBar.NextLevelText = Ui.Text("NextLevel", xp));
 		Ui.Set(s, "maxLevelTxt", Ui.Text("MaxLevel", xp, "MAX"));
 
 		// Tournament battle layout.
 		GameObject normal = Ui.Obj("NormalComplete", go, false);
 		Ui.Set(s, "normalComplete", normal);
 		GameObject rewards = Ui.Obj("Rewards", normal);
-		// Monster XP is given on a defeat too, so its slot is not among the win-only rewards.
+		// Monster XP is given on a defeat too, so its slot is not among the win-only rewards; player
+		// XP is given by training too, so its slot is in both layouts.
 		Ui.Set(s, "rewards", rewards);
 		RewardSlot(s, normal, "xp", "XP");
 		RewardSlot(s, rewards, "coin", "Coins");
 		RewardSlot(s, rewards, "gem", "Gems");
-		RewardSlot(s, rewards, "playerXp", "Player XP");
+		RewardSlot(s, go, "playerXp", "Player XP");
 		RewardSlot(s, rewards, "egg", "Egg");
 		GameObject levelBar = Ui.Obj("PlayerLevelBar", normal);
 		Ui.Set(s, "playerLevelBar", BuildPlayerLevelBar(levelBar));

@@ -937,7 +937,7 @@ public class BattleScreen : Menu
                 TutorialInfo.SetCompletedTutorial(TutorialInfo.Tutorial.SECOND_MOVE);
                 this.secondMoveTutorial.SetActive(true);
             }
-            else if (this.myMonster.RampagePerc >= 1f && !TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.RAMPAGE))
+            else if (this.myMonster.RampagePerc >= 1f && TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.POTION) && !TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.RAMPAGE))
             {
                 this.CurrentTurnPhase = TurnPhase.RampageTutorial;
                 this.rampageTutorial.SetActive(true);

@@ -388,6 +388,7 @@ public class EndBattleScreen : Menu
         }
 
         xpRewardText.text = "x" + xpReward.ToString("N0");
+        xpRewardSlot.SetActive(true);
 
         // Runs on its own; the loop below waits on the bar's AddingXP flag, so skipping moves past
         // the animation without stopping it.

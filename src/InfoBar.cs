@@ -14,6 +14,13 @@ public class InfoBar : MonoBehaviour
 
 	public RectTransform Bar;
 
+	/// <summary>
+	/// The screen's current and next level texts, which an XP bar moves on at each level-up.
+	/// </summary>
+	public Text LevelText;
+
+	public Text NextLevelText;
+
 	public bool AddingXP { get; private set; }
 
 	/// <summary>
@@ -41,8 +48,8 @@ public class InfoBar : MonoBehaviour
 
 	/// <summary>
 	/// Coroutine. The XP is added to the monster at once, so none is lost if the caller stops; the
-	/// bar then fills level by level, and at each level-up statsText is refreshed and the preview
-	/// plays its level-up. AddingXP is true until the bar has caught up.
+	/// bar then fills level by level, and at each level-up the level texts and statsText are
+	/// refreshed and the preview plays its level-up. AddingXP is true until the bar has caught up.
 	/// </summary>
 	public IEnumerator IncreaseMonsterXP(Monster monster, int amount, Text statsText, MonsterPreview monsterPreview)
 	{
@@ -61,6 +68,8 @@ public class InfoBar : MonoBehaviour
 			{
 				levelUps--;
 				shown = 0f;
+				LevelText.text = (monster.Level - levelUps).ToString("N0");
+				NextLevelText.text = (monster.Level - levelUps + 1).ToString("N0");
 				statsText.text = monster.GetFormattedStats();
 				monsterPreview.LevelUpMonster();
 			}

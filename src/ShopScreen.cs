@@ -58,6 +58,7 @@ public class ShopScreen : Menu
     public override void MyEnable()
     {
         base.MyEnable();
+        SetUpItems();
     }
 
     public override void BackPressed()

@@ -22,12 +22,19 @@ namespace UnityEngine
 	{
 		[field: SerializeField] public string StandInDefaultState { get; set; } = "Idle";
 		[field: SerializeField] public float StandInStateLength { get; set; } = 1f;
+		/// <summary>The state entered whenever the object is enabled (the controller's entry state), when set.</summary>
+		[field: SerializeField] public string StandInEntryState { get; set; }
 		float m_Speed = 1f;
 		string state;
 		float stateStart, stateOffset;
 		readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
 
 		string State { get { return state ?? StandInDefaultState; } }
+
+		void OnEnable()
+		{
+			if (StandInEntryState != null) StartState(StandInEntryState, 0f);
+		}
 
 		float Elapsed()
 		{

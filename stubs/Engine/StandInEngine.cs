@@ -1,5 +1,5 @@
 // Stand-in for the engine's player loop: object registry, lifecycle messages, coroutines, Destroy, scenes and the
-// StandInEngine API the host and tests use to drive frames (see /work/notes/design.md).
+// StandInEngine API the host and tests use to drive frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
