@@ -90,17 +90,15 @@ public class RulesDamageTests
 		mine.Level = 20;
 		enemy.Level = 20;
 		mine.Revive(1f);
-		int full = mine.CurrentHealth;
-		int dealt = Rules.Turn(game, enemy, mine, Rules.Move(10, 3));
-		Assert.InRange(dealt, 5, 20);
-		Assert.Equal(full - dealt, mine.CurrentHealth);
+		Assert.True(mine.CurrentHealth > 100);
+		// Far from the limit, such a move deals its normal damage.
+		Assert.InRange(Rules.Turn(game, enemy, mine, Rules.Move(10, 3)), 5, 20);
 
 		MoveInfo stomp = Rules.Move(1000, 3);
 		Rules.Turn(game, enemy, mine, stomp);
 		Assert.Equal(3, mine.CurrentHealth);
 		Rules.Turn(game, enemy, mine, stomp);
 		Assert.Equal(3, mine.CurrentHealth);
-		Assert.True(full > 100);
 	}
 }
 

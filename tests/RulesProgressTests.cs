@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -54,7 +56,7 @@ public class RulesXPTests
 	}
 }
 
-/// <summary>EnergyRefiller and TrainingRefiller crediting time away (pause, saved time in the past, resume).</summary>
+/// <summary>EnergyRefiller and TrainingRefiller: time away credited on resume (saved time in the past), refills due while running.</summary>
 public class RulesRefillTests
 {
 	static int Seconds(string time)
@@ -108,6 +110,27 @@ public class RulesRefillTests
 		Away(game, "lastFreeTrain", TimeSpan.FromHours(25));
 		Assert.Equal(SaveData.maxTraining, SaveData.TrainingLeft);
 		Assert.InRange(Seconds(TrainingRefiller.Instance.GetTimeToRefill()), 86300, 86400);
+	}
+
+	[Fact]
+	public void RefillsComeDueWhileTheGameRuns()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "mb-test-" + Guid.NewGuid().ToString("N"));
+		StandInEngine.SaveFolder = save;
+		DateTime due = DateTime.Now.AddSeconds(3);
+		// Saved times make the next energy point (after 2 credited at launch) and the next 5 runs due in 3 s.
+		PlayerPrefs.SetString("lastFreeEnergy", due.AddMinutes(-15).ToString());
+		PlayerPrefs.SetString("lastFreeTrain", due.AddDays(-1).ToString());
+		PlayerPrefs.SetInt("TrainingLeft", 0);
+		Game game = Rules.Started(43, save);
+		Monster common = MonsterPrefabs.Instance.CommonMonsters[0];
+		common.EnergyRemaining = 3;
+		Assert.Equal(0, SaveData.TrainingLeft);
+
+		Thread.Sleep(due.AddSeconds(0.5) - DateTime.Now);
+		game.Wait(0.2f);
+		Assert.Equal(4, common.EnergyRemaining);
+		Assert.Equal(SaveData.maxTraining, SaveData.TrainingLeft);
 	}
 }
 

@@ -220,6 +220,9 @@ namespace UnityEngine
 					if (c.live && !c.started && !c.isDestroyed)
 					{
 						c.started = any = true;
+						// As the engine does, a script that starts also hears OnApplicationPause(false).
+						MethodInfo pause = FindMethod(c.GetType(), "OnApplicationPause", 1);
+						if (pause != null) Invoke(pause, c, new object[] { false });
 						object result = Call(c, "Start");
 						if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine, "Start");
 					}
