@@ -17,7 +17,7 @@ public class XPUpItem : Item {
     public override IEnumerator DoAction(Monster monster, Monster opponent) {
         // The base action runs to completion before the XP is added.
         yield return MenuManager.Instance.StartCoroutine(this.BaseDoAction(monster, opponent));
-        monster.XP += XP_AMOUNT;
+        monster.XP += GetRewardAmount();
         yield return new WaitForEndOfFrame();
         yield break;
     }

@@ -27,37 +27,6 @@ public class JobsTests1
 		return g;
 	}
 
-	/// <summary>Plays the battle on screen with the first move (rampage when full, the potion when the tutorial asks) until it ends.</summary>
-	static string Fight(Game g)
-	{
-		g.Do("wait 3");
-		for (int i = 0; i < 60; i++)
-		{
-			string s = g.Show();
-			if (!s.Contains("screen BattleScreen") || s.Contains("panel RevivePanel"))
-			{
-				return s;
-			}
-			if (s.Contains("panel PotionTutorial"))
-			{
-				g.Do("tap ItemButton", "tap ItemSlot#1/UseButton");
-			}
-			else if (s.Contains("RampageButton: 1.00") && s.Contains("MoveButton1\n"))
-			{
-				g.Do("tap RampageButton");
-			}
-			else if (s.Contains("MoveButton1\n"))
-			{
-				g.Do("tap MoveButton1");
-			}
-			else
-			{
-				g.Do("wait 1");
-			}
-		}
-		return g.Show();
-	}
-
 	/// <summary>Plays the weakest moves (the third move, else the first) until the player's monster falls or the battle ends.</summary>
 	static string Lose(Game g)
 	{
@@ -101,7 +70,7 @@ public class JobsTests1
 	{
 		Game g = Hatched();
 		g.Do("tap InfoButton", "tap SmashButton");
-		Fight(g);
+		g.Fight();
 		end = Rewards(g);
 		return g;
 	}
@@ -111,7 +80,7 @@ public class JobsTests1
 	{
 		Game g = FirstWin(out end);
 		g.Do("tap NormalComplete/ContinueButton", "tap TournamentInfoTutorial/PlayButton");
-		Fight(g);
+		g.Fight();
 		end = Rewards(g);
 		return g;
 	}
@@ -151,7 +120,7 @@ public class JobsTests1
 	static string CupWon(Game g)
 	{
 		g.Do("tap TypeTutorial/CloseButton", "tap CharacterSelectButton#1", "tap SmashButton");
-		Fight(g);
+		g.Fight();
 		Rewards(g);
 		return g.Do("tap OpenBoxPanel/BoxButton", "tap OpenBoxPanel/BoxButton", "tap CollectButton", "wait 2", "tap CompletedTournamentScreen/BoxButton", "wait 2",
 			"tap CompletedTournamentScreen/ContinueButton", "wait 2", "show");
@@ -338,7 +307,7 @@ public class JobsTests1
 		s = g.Do("tap TournamentSlot#3/PlayButton", "wait 1", "show");
 		Has(s, "screen BattleScreen", "MyHealthBar/MonsterName: Emberpup");
 		Assert.Equal(20, Prefab("Emberpup").EnergyRemaining);
-		Fight(g);
+		g.Fight();
 		Rewards(g);
 		s = g.Do("tap NormalComplete/ContinueButton", "show");
 		Has(s, "FightsCompleted: 战斗胜利: 1/3", "panel TournamentInfoTutorial", "TournamentSlot#3/PlayButton: orangeBtn",
@@ -556,10 +525,10 @@ public class JobsTests1
 		// seed 3: Leafling first, Emberpup second; round 3 (Emberpup, level 4) beats a Leafling that only hardens.
 		Game g = Hatched(null, 3);
 		g.Do("tap InfoButton", "tap SmashButton");
-		Fight(g);
+		g.Fight();
 		Rewards(g);
 		g.Do("tap NormalComplete/ContinueButton", "tap TournamentInfoTutorial/PlayButton");
-		Fight(g);
+		g.Fight();
 		Rewards(g);
 		HatchSecond(g);
 		ThirdRoundSelect(g);
@@ -625,7 +594,7 @@ public class JobsTests1
 		Has(s, "msgbox No Video Available |");
 		Assert.Equal(100, SaveData.Money);
 		g.Do("tap OkButton", "tap NormalComplete/ContinueButton", "tap TournamentInfoTutorial/DismissButton", "tap TournamentSlot#3/PlayButton");
-		Fight(g);
+		g.Fight();
 		s = Rewards(g);
 		Lacks(s, "XPTutorial");
 		Has(s, "CoinReward/Amount: x40");

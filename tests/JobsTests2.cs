@@ -24,33 +24,6 @@ public class JobsTests2
 		return g;
 	}
 
-	/// <summary>Taps the first move (rampage when full) until the battle ends or a gauntlet perk is offered.</summary>
-	static string Fight(Game g)
-	{
-		g.Do("wait 3");
-		for (int i = 0; i < 60; i++)
-		{
-			string s = g.Show();
-			if (!s.Contains("screen BattleScreen") || s.Contains("panel GauntletPerkPanel"))
-			{
-				return s;
-			}
-			if (s.Contains("RampageButton: 1.00") && s.Contains("MoveButton1\n"))
-			{
-				g.Do("tap RampageButton", "wait 2");
-			}
-			else if (s.Contains("MoveButton1\n"))
-			{
-				g.Do("tap MoveButton1", "wait 2");
-			}
-			else
-			{
-				g.Do("wait 1");
-			}
-		}
-		return g.Show();
-	}
-
 	/// <summary>Skips through the end-of-battle reveal (dismissing the XP tutorial) and shows the result.</summary>
 	static string Rewards(Game g)
 	{
@@ -76,7 +49,7 @@ public class JobsTests2
 		PlayerPrefs.SetInt("TournamentRookie Cup", 2);
 		g.Do(ToMap);
 		g.Do("tap MapScreen/SmashButton", "tap TournamentInfoTutorial/DismissButton", "tap TournamentSlot#1/PlayButton");
-		Fight(g);
+		g.Fight();
 		string s = Rewards(g);
 		Assert.Contains("button EndBattleScreen/NormalComplete/CollectButton", s);
 		Assert.DoesNotContain("NormalComplete/ContinueButton", s);
@@ -111,7 +84,7 @@ public class JobsTests2
 		Assert.Contains("EnemyHealthBar/MonsterName: Sparkit", s);
 		Assert.True(int.Parse(Regex.Match(s, @"EnemyHealthBar/Level: (\d+)").Groups[1].Value) < 5);
 
-		s = Fight(g);
+		s = g.Fight();
 		Assert.Contains("panel GauntletPerkPanel", s);
 		Assert.Equal(3, Regex.Matches(s, @"GauntletPerkPanel/Perk\d/Label: \S").Count);
 		s = g.Do("tap Perk1", "wait 4", "show");
@@ -182,7 +155,7 @@ public class JobsTests2
 		Game g = Hatched();
 		PlayerPrefs.SetInt("PlayerXP", 90);
 		g.Do("tap SmashButton");
-		Fight(g);
+		g.Fight();
 		string s = Rewards(g);
 		Assert.Contains("panel OpenBoxPanel", s);
 		Assert.Contains("OpenBoxPanel/Title/Label: Level Up!", s);
@@ -376,7 +349,7 @@ public class JobsTests2
 		g.Do("tap GauntletButton", "wait 1", "tap CharacterSelectButton", "tap SmashButton", "wait 4", "tap GauntletInfo/CloseButton");
 		Assert.Equal(1, PlayerPrefs.GetInt("AchievementReachedplay_the_gauntlet"));
 		float run = PlayerPrefs.GetFloat("Achievementgauntlet_5_monsters_in_a_run"), total = PlayerPrefs.GetFloat("Achievementgauntlet_100_monsters");
-		Assert.Contains("panel GauntletPerkPanel", Fight(g));
+		Assert.Contains("panel GauntletPerkPanel", g.Fight());
 		g.Do("tap Perk1", "wait 3");
 		Assert.Equal(run + 1, PlayerPrefs.GetFloat("Achievementgauntlet_5_monsters_in_a_run"));
 		Assert.Equal(total + 1, PlayerPrefs.GetFloat("Achievementgauntlet_100_monsters"));

@@ -28,4 +28,34 @@ public static class Play
 		}
 		return output;
 	}
+
+	/// <summary>
+	/// Plays the battle on screen with the first move (rampage when full, the potion when the tutorial
+	/// asks) until it ends, the player's monster falls or a gauntlet perk is offered.
+	/// </summary>
+	public static string Fight(this Game game)
+	{
+		game.Do("wait 3");
+		for (int i = 0; i < 60; i++)
+		{
+			string s = game.Show();
+			if (!s.Contains("screen BattleScreen") || s.Contains("panel RevivePanel") || s.Contains("panel GauntletPerkPanel"))
+			{
+				return s;
+			}
+			if (s.Contains("panel PotionTutorial"))
+			{
+				game.Do("tap ItemButton", "tap ItemSlot#1/UseButton");
+			}
+			else if (s.Contains("RampageButton: 1.00") && s.Contains("MoveButton1\n"))
+			{
+				game.Do("tap RampageButton", "wait 1");
+			}
+			else
+			{
+				game.Do(s.Contains("MoveButton1\n") ? "tap MoveButton1" : "wait 1");
+			}
+		}
+		return game.Show();
+	}
 }
