@@ -16,11 +16,7 @@ public partial class GameSceneBuilder
 		Ui.Set(s, "monsterType", Ui.Add<Image>("MonsterType", go));
 		Ui.Set(s, "statsTxt", Ui.Text("Stats", go));
 		GameObject xp = Ui.Obj("XPBar", go);
-		InfoBar xpBar = BuildInfoBar(xp);
-		Ui.Set(s, "xpInfoBar", xpBar);
-		Ui.Set(s, "levelTxt", xpBar.LevelText = Ui.Text("Level", xp));
-		Ui.Set(s, "nextLevelTxt", xpBar.NextLevelText = Ui.Text("NextLevel", xp));
-		Ui.Set(s, "maxLevelTxt", Ui.Text("MaxLevel", xp, "MAX"));
+		Ui.Set(s, "xpInfoBar", BuildXPBar(xp, s));
 		Ui.Set(s, "xpupBtn", Ui.Button("XPUpButton", xp, s.XPUpPressed).gameObject);
 		GameObject energy = Ui.Obj("EnergyBar", go);
 		Ui.Set(s, "energyBar", BuildInfoBar(energy));

@@ -227,11 +227,7 @@ public partial class GameSceneBuilder
 		Ui.Set(s, "monsterName", Ui.Text("MonsterName", go));
 		Ui.Set(s, "statsText", Ui.Text("Stats", go));
 		GameObject xp = Ui.Obj("XPBar", go);
-		InfoBar xpBar = BuildInfoBar(xp);
-		Ui.Set(s, "xpBar", xpBar);
-		Ui.Set(s, "levelTxt", xpBar.LevelText = Ui.Text("Level", xp));
-		Ui.Set(s, "nextLevelTxt", xpBar.NextLevelText = Ui.Text("NextLevel", xp));
-		Ui.Set(s, "maxLevelTxt", Ui.Text("MaxLevel", xp, "MAX"));
+		Ui.Set(s, "xpBar", BuildXPBar(xp, s));
 
 		// Tournament battle layout.
 		GameObject normal = Ui.Obj("NormalComplete", go, false);
@@ -297,6 +293,16 @@ public partial class GameSceneBuilder
 	{
 		InfoBar bar = go.AddComponent<InfoBar>();
 		bar.Bar = Ui.Rect(Ui.Obj("Fill", go));
+		return bar;
+	}
+
+	/// <summary>An XP bar with the screen's level texts (levelTxt, nextLevelTxt, maxLevelTxt); the bar moves the first two on at each level-up.</summary>
+	static InfoBar BuildXPBar(GameObject go, Component screen)
+	{
+		InfoBar bar = BuildInfoBar(go);
+		Ui.Set(screen, "levelTxt", bar.LevelText = Ui.Text("Level", go));
+		Ui.Set(screen, "nextLevelTxt", bar.NextLevelText = Ui.Text("NextLevel", go));
+		Ui.Set(screen, "maxLevelTxt", Ui.Text("MaxLevel", go, "MAX"));
 		return bar;
 	}
 
