@@ -302,7 +302,7 @@ public partial class GameSceneBuilder
 		InfoBar bar = BuildInfoBar(go);
 		Ui.Set(screen, "levelTxt", bar.LevelText = Ui.Text("Level", go));
 		Ui.Set(screen, "nextLevelTxt", bar.NextLevelText = Ui.Text("NextLevel", go));
-		Ui.Set(screen, "maxLevelTxt", Ui.Text("MaxLevel", go, "MAX"));
+		Ui.Set(screen, "maxLevelTxt", bar.MaxLevelText = Ui.Text("MaxLevel", go, "MAX"));
 		return bar;
 	}
 

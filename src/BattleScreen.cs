@@ -564,7 +564,6 @@ public class BattleScreen : Menu
 
         LinkUIToMonsters();
         gauntlettLevel++;
-        AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.BeatGautletMonster, 1);
     }
 
     private void ShowGauntlettPerkPick()
@@ -804,6 +803,7 @@ public class BattleScreen : Menu
                 if (this.gauntlett)
                 {
                     this.CurrentTurnPhase = TurnPhase.GauntlettNewEnemy;
+                    AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.BeatGautletMonster, 1);
                 }
                 else
                 {
@@ -833,6 +833,7 @@ public class BattleScreen : Menu
             if (this.gauntlett)
             {
                 this.CurrentTurnPhase = TurnPhase.GauntlettNewEnemy;
+                AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.BeatGautletMonster, 1);
             }
             else
             {
@@ -1016,6 +1017,7 @@ public class BattleScreen : Menu
             if (this.gauntlett)
             {
                 this.CurrentTurnPhase = TurnPhase.GauntlettNewEnemy;
+                AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.BeatGautletMonster, 1);
             }
             else
             {

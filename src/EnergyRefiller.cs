@@ -128,6 +128,7 @@ public class EnergyRefiller : MonoBehaviour
 
 		int minutes = (int)(now - lastFreeEnergy).TotalMinutes;
 		ProcessForTime (minutes);
+		LogClose ();
 	}
 
 	void OnApplicationQuit ()

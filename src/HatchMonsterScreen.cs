@@ -159,8 +159,8 @@ public class HatchMonsterScreen : MonoBehaviour {
 
 	/// <summary>
 	/// Paid hatches only happen once free and golden eggs are gone and the first monster is
-	/// hatched. Golden eggs are spent before free eggs, and the first hatch costs nothing but
-	/// records its type.
+	/// hatched. A rare hatch spends a golden egg and a normal one a free egg, and the first hatch
+	/// costs nothing but records its type.
 	/// </summary>
 	private void ChargeUser(Monster prefab)
 	{
@@ -180,7 +180,7 @@ public class HatchMonsterScreen : MonoBehaviour {
 	if (SaveData.HatchedFirstMonster)
 	{
 	// Deduct
-	if (SaveData.GoldenEggs > 0)
+	if (isRare)
 	{
 	SaveData.GoldenEggs--;
 	}

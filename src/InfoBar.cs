@@ -21,6 +21,11 @@ public class InfoBar : MonoBehaviour
 
 	public Text NextLevelText;
 
+	/// <summary>
+	/// The screen's max-level text, shown in place of the level texts once the max level is reached.
+	/// </summary>
+	public Text MaxLevelText;
+
 	public bool AddingXP { get; private set; }
 
 	/// <summary>
@@ -70,6 +75,8 @@ public class InfoBar : MonoBehaviour
 				shown = 0f;
 				LevelText.text = (monster.Level - levelUps).ToString("N0");
 				NextLevelText.text = (monster.Level - levelUps + 1).ToString("N0");
+				MaxLevelText.enabled = monster.Level - levelUps >= monster.MaxLevel;
+				LevelText.enabled = NextLevelText.enabled = !MaxLevelText.enabled;
 				statsText.text = monster.GetFormattedStats();
 				monsterPreview.LevelUpMonster();
 			}

@@ -58,6 +58,11 @@ public class ItemPanel : MonoBehaviour
 					button.interactable = false;
 				}
 			}
+			else if (slot.GetComponent<Button>() != null)
+			{
+				// The slot's own button, turned off above during the tutorial, answers taps again.
+				slot.GetComponent<Button>().interactable = true;
+			}
 		}
 	}
 }

@@ -145,6 +145,16 @@ public class MapScreen : Menu
 		gauntlettButton.gameObject.SetActive(SaveData.UnlockedGauntlett);
 		gauntlettButtonImage.color = ((!SaveData.UnlockedGauntlett) ? Color.gray : Color.white);
 		gauntlettLock.SetActive(value: false);
+		TrainingRefresh();
+		TrainingRefiller.TrainingRefresh += TrainingRefresh;
+	}
+
+	/// <summary>
+	/// Shows the training runs left and the matching button; also called while the map is shown
+	/// whenever runs are credited.
+	/// </summary>
+	private void TrainingRefresh()
+	{
 		if (SaveData.TrainingLeft > 0)
 		{
 			TrainingAvailableButton.SetActive(value: true);
@@ -170,6 +180,7 @@ public class MapScreen : Menu
 	public override void MyDisable()
 	{
 		base.MyDisable();
+		TrainingRefiller.TrainingRefresh -= TrainingRefresh;
 		if (mapRenderer != null)
 		{
 			UnityEngine.Object.Destroy(mapRenderer.gameObject);

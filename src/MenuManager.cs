@@ -88,7 +88,8 @@ public class MenuManager : MonoBehaviour
     /// </summary>
     void OnApplicationPause(bool pause)
     {
-        if (pause)
+        // Reminders are scheduled only while the notifications setting is on.
+        if (pause && SaveData.Notifications)
         {
 
             // Notification times are anchored to noon today, so every reminder below fires at
@@ -131,8 +132,8 @@ public class MenuManager : MonoBehaviour
         }
         else
         {
-            // When the app resumes, all pending reminders are cancelled; they are scheduled again
-            // the next time it pauses.
+            // When the app resumes (or pauses with the setting off), all pending reminders are
+            // cancelled; they are scheduled again the next time it pauses with the setting on.
             PluginInterface.NativeInstance.CancelNotifications();
         }
 

@@ -393,13 +393,19 @@ public class Monster : MonoBehaviour
     }
 
     /// <summary>
-    /// Speed ignores status effects; SpeedMultiplyer on effects is only reported in the battle log.
+    /// Curve value times the product of all active SpeedMultiplyers, truncated.
     /// </summary>
     public int Speed
     {
         get
         {
-            return ValueForStat(SpeedCurve);
+            float mult = 1f;
+            foreach (StatusEffect effect in statusEffects)
+            {
+                mult *= effect.SpeedMultiplyer;
+            }
+
+            return (int) (ValueForStat(SpeedCurve) * mult);
         }
     }
 

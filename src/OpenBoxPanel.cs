@@ -52,9 +52,12 @@ public class OpenBoxPanel : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Back does what a tap does, so an unopened box is opened and its reward never lost.
+	/// </summary>
 	public void BackPressed()
 	{
-		Close();
+		Tapped();
 	}
 
 	public void Close()

@@ -28,6 +28,19 @@ public class PauseScreen : MonoBehaviour
 		titleText.text = GAUNTLET_TITLE;
 	}
 
+	/// <summary>
+	/// Game time stands still while the pause screen is open, however it is closed.
+	/// </summary>
+	private void OnEnable()
+	{
+		Time.timeScale = 0f;
+	}
+
+	private void OnDisable()
+	{
+		Time.timeScale = 1f;
+	}
+
 	public void ResumeClicked()
 	{
 		gameObject.SetActive(false);

@@ -54,8 +54,10 @@ public class RevivePanel : MonoBehaviour
 
     private void NoVideoAvailable(string obj)
     {
-        // With no video available the countdown starts again from zero.
-        StartCoroutine(Countdown());
+        // With no video available the countdown starts again from zero, kept where VideoClicked
+        // can stop it.
+        countdown = Countdown();
+        StartCoroutine(countdown);
     }
 
     private void VideoWatched(string obj)

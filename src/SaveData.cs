@@ -191,7 +191,7 @@ public class SaveData : MonoBehaviour
             var xpCount = value;
             // Each level subtracts that level's requirement. Example with a need of 10: setting 25
             // gives two level-ups and 5 XP.
-            while (xpCount > NextLevelXP)
+            while (xpCount >= NextLevelXP)
             {
                 xpCount -= NextLevelXP;
                 // Each step fires PlayerLevelChanged, and NextLevelXP is re-read after the level

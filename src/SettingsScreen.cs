@@ -24,7 +24,7 @@ public class SettingsScreen : Menu
         // Setting a slider value may trigger its change event, which applies the volume.
         volumeSlider.value = SaveData.Volume;
         battleLogSlider.value = SaveData.BattleLogLines;
-
+        ShowNotificationSetting();
     }
 
     public override void MyDisable()
@@ -65,6 +65,12 @@ public class SettingsScreen : Menu
     public void NotificationToggle()
     {
         SaveData.Notifications = !SaveData.Notifications;
+        ShowNotificationSetting();
+    }
+
+    private void ShowNotificationSetting()
+    {
+        notificationButton.text = SaveData.Notifications ? "通知: 开" : "通知: 关";
     }
 
     public void OpenAchs()

@@ -110,6 +110,10 @@ public class TournamentInfoScreen : Menu {
     {
         tournamentInfoTutorial.SetActive(false);
         TutorialInfo.SetCompletedTutorial(TutorialInfo.Tutorial.TOURNAMENT_INFO);
+        if (secondSlot != null)
+        {
+            secondSlot.RemoveBlocker();
+        }
     }
 
 

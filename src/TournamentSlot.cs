@@ -38,6 +38,7 @@ public class TournamentSlot : MonoBehaviour {
 
     private int roundNumber;
     private Tournament tournament;
+    private Transform buttonRow;
     
     /// <summary>
     /// Forwards a fixed message code to the MiliPay bridge with no extra arguments.
@@ -114,8 +115,16 @@ public class TournamentSlot : MonoBehaviour {
     /// Reparents the button onto a cover, keeping its world position, and makes it pulse.
     /// </summary>
     public void SetBlocker(Transform cover) {
+        buttonRow = buttonImage.transform.parent;
         buttonImage.transform.SetParent(cover, true);
         buttonImage.gameObject.AddComponent<PulseButton>();
+    }
+
+    /// <summary>
+    /// Puts the button back on its row when the cover is dismissed.
+    /// </summary>
+    public void RemoveBlocker() {
+        buttonImage.transform.SetParent(buttonRow, true);
     }
 
     public void PlayButtonPressed() {

@@ -288,7 +288,13 @@ public class JobsTests1
 		Lacks(s, "MapScreen/TrainingButton");
 		Assert.Matches("TrainTimeText: \\d+:\\d\\d:\\d\\d", s);
 		Has(g.Do("tap TrainingVideoButton", "show"), "msgbox No Video Available |");
-		Has(g.Do("tap OkButton", "tap TopBar/BackButton", "show"), "screen StartScreen");
+		// The daily refill credited while the map is shown updates its count and buttons.
+		g.Do("tap OkButton", "pause");
+		PlayerPrefs.SetString("lastFreeTrain", DateTime.Now.AddHours(-25).ToString());
+		s = g.Do("resume", "show");
+		Has(s, "TrainingCapacity: 5/5", "MapScreen/TrainingButton");
+		Lacks(s, "MapScreen/TrainingVideoButton");
+		Has(g.Do("tap TopBar/BackButton", "show"), "screen StartScreen");
 	}
 
 	[Fact]
@@ -443,6 +449,16 @@ public class JobsTests1
 		Assert.Contains("CharacterInfoScreen/Stats: " + emberpup.GetFormattedStats().Replace("\n", "\\n"), s);
 		Has(s, "CharacterInfoScreen/XPBar/Level: " + emberpup.Level,
 			"CharacterInfoScreen/XPBar/NextLevel: " + (emberpup.Level + 1));
+
+		// Up to the max level the bar ends showing MAX, and the button hides.
+		PlayerPrefs.SetInt("Large XP Up AmountOwned", 20);
+		for (int i = 0; i < 20 && emberpup.Level < emberpup.MaxLevel; i++)
+		{
+			g.Do("tap XPUpButton", "tap XPUpPanel/LargeXPUp/Button", "wait 0.3");
+		}
+		s = g.Do("wait 20", "show");
+		Has(s, "CharacterInfoScreen/XPBar/MaxLevel: MAX");
+		Lacks(s, "XPBar/Level:", "XPBar/NextLevel:", "XPUpButton");
 	}
 
 	[Fact]
@@ -485,7 +501,8 @@ public class JobsTests1
 		s = g.Do("tap ItemSlot#1/UseButton", "wait 4", "show");
 		Has(s, "Emberpup 使用了 Potion", "MyHealthBar/Health: 23/68");
 		s = g.Do("tap ItemButton", "show");
-		Has(s, "ItemSlot#1/Owned: x0", "ItemSlot#1/BuyButton\n",
+		// After the potion tutorial every slot answers its tap again.
+		Has(s, "ItemSlot#1/Owned: x0", "ItemSlot#1/BuyButton\n", "button BattleScreen/ItemPanel/Items/ItemSlot#4\n",
 			"ItemSlot#1/BuyButton/Price: 50 <sprite=0>", "ItemSlot#3/BuyButton (off)");
 		s = g.Do("tap ItemSlot#1/BuyButton", "wait 4", "show");
 		Has(s, "MyHealthBar/Health: 43/68");
@@ -543,7 +560,8 @@ public class JobsTests1
 		Assert.True(money >= 100 && SaveData.Gems < 5);
 		s = g.Do("tap FullReviveButton", "wait 4", "tap VideoButton", "show");
 		Has(s, "msgbox No Video Available |");
-		s = g.Do("tap OkButton", "wait 7", "show");
+		// A second video tap restarts the countdown again.
+		s = g.Do("tap OkButton", "wait 4", "tap VideoButton", "tap OkButton", "wait 7", "show");
 		Has(s, "panel RevivePanel");
 		s = g.Do("tap ReviveButton", "wait 2", "show");
 		Lacks(s, "panel RevivePanel");
@@ -593,7 +611,10 @@ public class JobsTests1
 		s = g.Do("tap DoubleCoinsButton", "show");
 		Has(s, "msgbox No Video Available |");
 		Assert.Equal(100, SaveData.Money);
-		g.Do("tap OkButton", "tap NormalComplete/ContinueButton", "tap TournamentInfoTutorial/DismissButton", "tap TournamentSlot#3/PlayButton");
+		s = g.Do("tap OkButton", "tap NormalComplete/ContinueButton", "tap TournamentInfoTutorial/DismissButton", "show");
+		// The current round's Play button, moved onto the tutorial's cover, is back on its row.
+		Has(s, "button TournamentInfoScreen/ScrollView/Rounds/TournamentSlot#2/PlayButton\n");
+		g.Do("tap TournamentSlot#3/PlayButton");
 		g.Fight();
 		s = Rewards(g);
 		Lacks(s, "XPTutorial");

@@ -126,7 +126,11 @@ public class JobsTests2
 		// After the tutorial the timer runs, but only from the first point.
 		g.Do("tap TrainingComplete/TrainingButton", "wait 1", "tap CharacterSelectButton", "wait 3", "wait 8");
 		Assert.Contains("screen BattleScreen", g.Show());
-		s = g.Do("touch right", "wait 8", "tap SkipButton", "wait 2", "show");
+		// The pause screen stops the timer while it is open.
+		s = g.Do("touch right", "tap TrainingUI/PauseButton", "wait 10", "show");
+		Assert.Contains("panel PauseScreen", s);
+		Assert.DoesNotContain("TrainingComplete", s);
+		s = g.Do("tap PauseScreen/ResumeButton", "wait 8", "tap SkipButton", "wait 2", "show");
 		Assert.Contains("FLOORS SMASHED: 1", s);
 		Assert.Contains("TrainingCapacity: 3/5", s);
 	}
@@ -161,11 +165,12 @@ public class JobsTests2
 		Assert.Contains("OpenBoxPanel/Title/Label: Level Up!", s);
 		Assert.Contains("TopBar/PlayerLevelText: LV1", s);
 		int coins = SaveData.Money;
-		s = g.Do("tap OpenBoxPanel/BoxButton", "show");
+		// Back on the unopened box opens it, as a tap does; on the opened one it closes the panel.
+		s = g.Do("back", "show");
 		Match won = Regex.Match(s, @"OpenBoxPanel/TopText: (\d+) COINS\\n\+ \S");
 		Assert.True(won.Success);
 		Assert.Equal(coins + int.Parse(won.Groups[1].Value), SaveData.Money);
-		s = g.Do("tap OpenBoxPanel/BoxButton", "show");
+		s = g.Do("back", "show");
 		Assert.DoesNotContain("panel OpenBoxPanel", s);
 
 		// Large XP Up needs player level 1.
@@ -231,6 +236,7 @@ public class JobsTests2
 		Game g = Hatched();
 		string s = g.Do("tap TopBar/BackButton", "tap StartScreen/SettingsButton", "show");
 		Assert.Contains("screen SettingsScreen", s);
+		Assert.Contains("NotificationsButton/Label: 通知: 开", s);
 		Assert.Contains("slider SettingsScreen/VolumeSlider: 1", s);
 		Assert.Contains("slider SettingsScreen/BattleLogSlider: 4", s);
 		g.Do("slide VolumeSlider 0.3", "slide BattleLogSlider 1");
@@ -239,6 +245,7 @@ public class JobsTests2
 		bool notify = SaveData.Notifications;
 		g.Do("tap NotificationsButton", "tap PrivacyButton", "tap TermsButton", "tap AchievementsButton", "tap ContactButton");
 		Assert.NotEqual(notify, SaveData.Notifications);
+		Assert.Contains("NotificationsButton/Label: 通知: 关", g.Show());
 		Assert.Contains(StandInEngine.OpenedUrls, u => u.Contains("privacy"));
 		Assert.Contains(StandInEngine.OpenedUrls, u => u.Contains("tos"));
 
@@ -349,6 +356,9 @@ public class JobsTests2
 		g.Do("tap GauntletButton", "wait 1", "tap CharacterSelectButton", "tap SmashButton", "wait 4", "tap GauntletInfo/CloseButton");
 		Assert.Equal(1, PlayerPrefs.GetInt("AchievementReachedplay_the_gauntlet"));
 		float run = PlayerPrefs.GetFloat("Achievementgauntlet_5_monsters_in_a_run"), total = PlayerPrefs.GetFloat("Achievementgauntlet_100_monsters");
+		// The first enemy isn't counted as it appears.
+		Assert.Equal(0f, run);
+		Assert.Equal(0f, total);
 		Assert.Contains("panel GauntletPerkPanel", g.Fight());
 		g.Do("tap Perk1", "wait 3");
 		Assert.Equal(run + 1, PlayerPrefs.GetFloat("Achievementgauntlet_5_monsters_in_a_run"));

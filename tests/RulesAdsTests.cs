@@ -77,7 +77,7 @@ public class RulesReminderTests
 	}
 
 	[Fact]
-	public void RemindersOnTheNextMondayThursdayAndSaturdayNoon()
+	public void RemindersOnTheNextMondayThursdayAndSaturdayNoonWhenTheSettingIsOn()
 	{
 		Game game = Rules.Started(62);
 		List<string> log = new List<string>();
@@ -89,6 +89,13 @@ public class RulesReminderTests
 		Assert.Contains("DAYS UNTIL MONDAY = " + DaysUntil(noon, DayOfWeek.Monday), log);
 		Assert.Contains("DAYS UNTIL THURSDAY = " + DaysUntil(noon, DayOfWeek.Thursday), log);
 		Assert.Contains("Saturday = " + noon.AddDays(saturday), log);
+		game.Do("resume");
+
+		// With the setting off, pausing schedules none.
+		SaveData.Notifications = false;
+		log.Clear();
+		game.Do("pause");
+		Assert.DoesNotContain(log, l => l.StartsWith("DAYS UNTIL"));
 		game.Do("resume");
 	}
 }

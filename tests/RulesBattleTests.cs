@@ -110,7 +110,10 @@ public class RulesStatusEffectTests
 	{
 		Game game = Rules.Battle(21, out Monster mine, out Monster enemy);
 		Content c = Rules.Content;
-		int attack = mine.Attack, defence = mine.Defence;
+		int attack = mine.Attack, defence = mine.Defence, speed = mine.Speed;
+
+		mine.StartCoroutine(mine.AddStatusEffect(c.SpeedUp));
+		Assert.Equal((int)(speed * c.SpeedUp.SpeedMultiplyer), mine.Speed);
 
 		mine.StartCoroutine(mine.AddStatusEffect(c.AttackUp));
 		mine.StartCoroutine(mine.AddStatusEffect(c.AttackUp));

@@ -48,6 +48,11 @@ public class RulesXPTests
 			Assert.Equal(5, SaveData.PlayerXP);
 			Assert.Equal(2, changes);
 			Assert.Equal(need3, SaveData.NextLevelXP);
+
+			// Exactly a level's need levels up, as monster XP does.
+			SaveData.PlayerXP = need3;
+			Assert.Equal(3, SaveData.PlayerLevel);
+			Assert.Equal(0, SaveData.PlayerXP);
 		}
 		finally
 		{
@@ -122,14 +127,17 @@ public class RulesRefillTests
 		PlayerPrefs.SetString("lastFreeEnergy", due.AddMinutes(-15).ToString());
 		PlayerPrefs.SetString("lastFreeTrain", due.AddDays(-1).ToString());
 		PlayerPrefs.SetInt("TrainingLeft", 0);
+		PlayerPrefs.SetInt("Emberpup energyRemaining", 3);
 		Game game = Rules.Started(43, save);
 		Monster common = MonsterPrefabs.Instance.CommonMonsters[0];
-		common.EnergyRemaining = 3;
+		// The time away is credited once as the game starts.
+		Assert.Equal("Emberpup", common.CharacterName);
+		Assert.Equal(5, common.EnergyRemaining);
 		Assert.Equal(0, SaveData.TrainingLeft);
 
 		Thread.Sleep(due.AddSeconds(0.5) - DateTime.Now);
 		game.Wait(0.2f);
-		Assert.Equal(4, common.EnergyRemaining);
+		Assert.Equal(6, common.EnergyRemaining);
 		Assert.Equal(SaveData.maxTraining, SaveData.TrainingLeft);
 	}
 }
@@ -197,6 +205,25 @@ public class RulesHatchTests
 		}
 		Assert.InRange(epic, 1, 9);
 		Assert.Equal(41, SaveData.RareEggsHatched);
+	}
+
+	[Fact]
+	public void AFreeEggHatchesBeforeAGoldenOneAndEachSpendsItsOwn()
+	{
+		Game game = Rules.Started(53);
+		SaveData.EggsHatched = 3;
+		SaveData.FreeEggs = 1;
+		SaveData.GoldenEggs = 1;
+		MenuManager.Instance.ShowMonsterMenu();
+		game.Wait(2);
+		Assert.Equal(0, SaveData.FreeEggs);
+		Assert.Equal(1, SaveData.GoldenEggs);
+
+		UnityEngine.Object.FindObjectOfType<HatchPanel>().Close(false);
+		MenuManager.Instance.ShowMonsterMenu();
+		game.Wait(2);
+		Assert.Equal(0, SaveData.GoldenEggs);
+		Assert.NotEqual(Monster.Rarity.COMMON, UnityEngine.Object.FindObjectOfType<HatchMonsterRenderer>().CurrentPrefab.CharacterRarity);
 	}
 
 	[Fact]
