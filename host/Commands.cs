@@ -4,7 +4,8 @@
 // slide PATH VALUE | pick PATH INDEX | wait SECONDS | back | pause | resume | quit
 // Output: show prints `screen`, `panel`, `msgbox`, then per visible object in scene order `text`,
 // `image` (named sprites: portraits, type icons...), `bar` (fill 0..1), `slider`, `dropdown` and
-// `button` (" (off)" when it can't be pressed) lines; other commands print `error: ...` for a wrong
+// `button` (" (off)" when it can't be pressed), `flag` (a map flag in view: tap it) and `tower` (the training
+// tower's floors) lines; other commands print `error: ...` for a wrong
 // path or command, `exception: ...` when a game script threw, `url ...` for opened links, `quit`.
 using System;
 using System.Collections.Generic;
@@ -102,7 +103,15 @@ public class Game
 				return;
 			case "tap":
 				Need(w, 2);
-				Tap(Find(Join(w, 1, w.Length)));
+				GameObject target = Find(Join(w, 1, w.Length));
+				if (target.GetComponent<TournamentFlag>() != null)
+				{
+					TapFlag(target.GetComponent<TournamentFlag>());
+				}
+				else
+				{
+					Tap(target);
+				}
 				break;
 			case "hold":
 				Need(w, 3);
@@ -173,14 +182,41 @@ public class Game
 
 	// ---- input ----
 
-	void Tap(GameObject go)
+	void Tap(GameObject go, Vector2? position = null)
 	{
 		Touchable(go);
 		PointerEventData data = Pointer(go);
+		data.position = data.pressPosition = position ?? data.position;
 		Fire(go, EventTriggerType.PointerDown, data);
 		Fire(go, EventTriggerType.PointerClick, data);
 		Fire(go, EventTriggerType.PointerUp, data);
 		Fire(go, EventTriggerType.PointerExit, data);
+	}
+
+	/// <summary>A finger on a map flag presses the map image where the flag is seen.</summary>
+	void TapFlag(TournamentFlag flag)
+	{
+		Vector2? seen = Seen(flag);
+		if (seen == null)
+		{
+			throw new CommandError(PathOf(flag.gameObject) + " is not in view");
+		}
+		Tap(Ui.Get<RectTransform>(UnityEngine.Object.FindObjectOfType<MapScreen>(), "mapImage").gameObject, seen);
+	}
+
+	/// <summary>
+	/// Where a flag's touch point is seen on the screen through the map camera, null when out of view;
+	/// the map image covers the screen, so the camera's viewport spans it.
+	/// </summary>
+	static Vector2? Seen(TournamentFlag flag)
+	{
+		Camera camera = flag.GetComponentInParent<MapRenderer>().GetComponentInChildren<Camera>();
+		Vector3 v = camera.WorldToViewportPoint(flag.GetComponentInChildren<MapTouchPoint>().transform.position);
+		if (v.z <= 0f || v.x < 0f || v.x > 1f || v.y < 0f || v.y > 1f)
+		{
+			return null;
+		}
+		return new Vector2(v.x * Screen.width, v.y * Screen.height);
 	}
 
 	void Hold(GameObject go, float seconds)
@@ -401,6 +437,20 @@ public class Game
 				else if (c is Button)
 				{
 					Print("button " + n.Path + (((Button)c).IsInteractable() ? string.Empty : " (off)"));
+				}
+				else if (c is TournamentFlag && Seen((TournamentFlag)c) != null)
+				{
+					Print("flag " + n.Path);
+				}
+				else if (c is TimberBuildingController && Ui.Get<Queue<TimberBuilding>>(c, "activeBuildings") != null)
+				{
+					// The training tower as the player sees it: what each floor has on which side.
+					List<string> floors = new List<string>();
+					foreach (TimberBuilding floor in Ui.Get<Queue<TimberBuilding>>(c, "activeBuildings"))
+					{
+						floors.Add(floor.Type.ToString());
+					}
+					Print("tower (bottom up): " + string.Join(" | ", floors));
 				}
 			}
 		}

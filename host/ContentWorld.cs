@@ -360,6 +360,8 @@ public partial class Content
 		MapRenderer map = Add<MapRenderer>("Map", holder);
 		Transform camera = Obj("CameraHolder", map.transform, new Vector3(0, 12, 0)).transform;
 		Transform focus = Obj("CameraFocusPoint", camera, new Vector3(0, -12, 0)).transform;
+		// the map camera looks straight down from high enough to see the next flag on either side
+		Obj("Camera", camera, new Vector3(0, 30, 0)).AddComponent<Camera>().transform.localRotation = Quaternion.Euler(90, 0, 0);
 		Transform world = Obj("World", map.transform).transform;
 		Set(map, "cameraHolder", camera);
 		Set(map, "cameraFocusPoint", focus);
@@ -388,6 +390,7 @@ public partial class Content
 			MeshFilter mesh = touch.AddComponent<MeshFilter>();
 			mesh.sharedMesh = Quad();
 			touch.AddComponent<MapTouchPoint>();
+			touch.AddComponent<SphereCollider>().radius = 1f;
 			flags[i] = flag;
 		}
 		for (int i = 0; i < flags.Length; i++)

@@ -28,8 +28,13 @@ public partial class GameSceneBuilder
 		Ui.Set(s, "mapRendererPrefab", content.MapRendererPrefab);
 
 		// The touch area over the map: drag pans, a touch picks (MapScreen.Awake rewires these).
+		// It covers the screen from its bottom-left corner, so a place on it in fractions of its size is
+		// the map camera's viewport point.
 		GameObject touch = Ui.Obj("MapImage", go);
-		Ui.Set(s, "mapImage", Ui.Rect(touch));
+		RectTransform image = Ui.Rect(touch);
+		image.pivot = Vector2.zero;
+		image.sizeDelta = new Vector2(Screen.width, Screen.height);
+		Ui.Set(s, "mapImage", image);
 		touch.AddComponent<Image>();
 		Ui.Trigger(touch, EventTriggerType.Drag, (System.Action<BaseEventData>)null);
 		Ui.Trigger(touch, EventTriggerType.EndDrag, (System.Action<BaseEventData>)null);

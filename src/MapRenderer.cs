@@ -267,8 +267,17 @@ public class MapRenderer : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The map image shows the map camera's view, so the tap's place on it is a viewport point; the
+	/// touch point that the ray through it meets (layer 11) answers the tap.
+	/// </summary>
 	internal void HandleClick(Vector2 touchPosition)
 	{
+		RaycastHit hit;
+		if (Physics.Raycast(cameraHolder.GetComponentInChildren<Camera>().ViewportPointToRay(touchPosition), out hit, Mathf.Infinity, 1 << 11))
+		{
+			hit.collider.GetComponent<MapTouchPoint>().mtpr.HandleClick();
+		}
 	}
 
 	/// <summary>

@@ -390,6 +390,24 @@ namespace UnityEngine
 		[field: SerializeField] public DepthTextureMode depthTextureMode { get; set; }
 		[field: SerializeField] public RenderTexture targetTexture { get; set; }
 
+		/// <summary>Width over height of what the camera renders into: its target texture, else the screen.</summary>
+		public float aspect => targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height;
+
+		/// <summary>The ray from the camera through a viewport point (0..1 across its view), by its field of view.</summary>
+		public Ray ViewportPointToRay(Vector3 position)
+		{
+			float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Ray(transform.position, transform.rotation * new Vector3((position.x * 2f - 1f) * tan * aspect, (position.y * 2f - 1f) * tan, 1f));
+		}
+
+		/// <summary>Where a world point is seen: x and y across the view (0..1), z its depth in front of the camera.</summary>
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector3(local.x / (local.z * tan * aspect) * 0.5f + 0.5f, local.y / (local.z * tan) * 0.5f + 0.5f, local.z);
+		}
+
 		public void ResetWorldToCameraMatrix() { }
 		public void ResetProjectionMatrix() { }
 

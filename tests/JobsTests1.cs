@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Jobs 1 to 16 of the job list, each played from a fresh save folder through host commands.</summary>
@@ -270,7 +271,14 @@ public class JobsTests1
 			"RoundSlot3/MonsterImage: Leafling", "MapScreen/LeftButton (off)", "TrainingCapacity: 5/5", "EnergyText: 最大能量");
 		Lacks(s, "TournamentLocked", "TrainingVideoButton");
 
-		s = g.Do("tap MapScreen/RightButton", "show");
+		// A tap where no flag is changes nothing; a tap on the second flag selects it, as RightButton does.
+		UnityEngine.Object.FindObjectOfType<MapScreen>().MapClicked(new PointerEventData(EventSystem.current) { position = new Vector2(50, 50) });
+		Has(g.Do("wait 1", "show"), "TournamentNameText: Rookie Cup");
+		Has(s, "flag Map/World/Flag1");
+		s = g.Do("tap Flag1", "show");
+		Has(s, "TournamentNameText: Forest Cup", "TournamentRewardText: Reward: 250-360XP", "RoundSlot4/MonsterImage: Cindermaw");
+
+		s = g.Do("tap MapScreen/LeftButton", "tap MapScreen/RightButton", "show");
 		Has(s, "TournamentNameText: Forest Cup", "TournamentLocked/Label: Locked", "MapScreen/SmashButton (off)");
 		Has(g.Do("drag MapImage 400 0", "wait 1", "show"), "TournamentNameText: Rookie Cup");
 		Has(g.Do("drag MapImage -400 0", "wait 1", "show"), "TournamentNameText: Forest Cup");

@@ -108,13 +108,16 @@ public class JobsTests2
 		string s = g.Do("tap MapScreen/TrainingButton", "wait 1", "tap CharacterSelectButton", "wait 3", "show");
 		Assert.Contains("panel TrainingTutorial", s);
 		Assert.Equal(4, SaveData.TrainingLeft);
-		s = g.Do("touch right", "show");
-		Assert.Contains("TimberScore: Score: 1", s);
-		for (int i = 0; i < 40 && g.Show().Contains("screen BattleScreen"); i++)
+		// Reading the tower, the player taps the side that neither the bottom floor nor the one
+		// dropping onto it blocks.
+		for (int i = 0; i < 20; i++)
 		{
-			g.Do("touch left");
+			string[] tower = Regex.Match(s, @"tower \(bottom up\): (.*)").Groups[1].Value.Split(" | ");
+			s = g.Do(tower[0] == "LeftObstacle" || tower[1] == "LeftObstacle" ? "touch right" : "touch left", "show");
 		}
-		s = g.Do("wait 4", "show");
+		Assert.Contains("TimberScore: Score: 20", s);
+		Assert.Contains("screen BattleScreen", s);
+		s = g.Do("wait 12", "show");
 		Assert.Contains("TrainingCompleteTitle/Label: Training Complete", s);
 		Match floors = Regex.Match(s, @"FloorsSmashed: FLOORS SMASHED: (\d+)");
 		Assert.True(floors.Success);
