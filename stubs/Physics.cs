@@ -12,14 +12,11 @@ namespace UnityEngine
 			this.origin = origin;
 			this.direction = direction.normalized;
 		}
-
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
@@ -33,17 +30,16 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A sphere around center (local), its radius scaled by the largest of the object's scales.</summary>
+	/// <summary>A sphere around the object's position, its radius scaled by the largest of the object's scales.</summary>
 	public class SphereCollider : Collider
 	{
-		[field: SerializeField] public Vector3 center { get; set; }
 		[field: SerializeField] public float radius { get; set; } = 0.5f;
 
 		internal override bool StandInHit(Ray ray, out float distance)
 		{
 			Vector3 scale = transform.lossyScale;
 			float r = radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
-			Vector3 toOrigin = ray.origin - transform.TransformPoint(center);
+			Vector3 toOrigin = ray.origin - transform.position;
 			float along = Vector3.Dot(toOrigin, ray.direction);
 			float square = along * along - (Vector3.Dot(toOrigin, toOrigin) - r * r);
 			distance = 0f;
@@ -70,7 +66,7 @@ namespace UnityEngine
 				if ((layerMask & (1 << collider.gameObject.layer)) != 0 && collider.StandInHit(ray, out distance) && distance <= maxDistance
 					&& (!found || distance < hitInfo.distance))
 				{
-					hitInfo = new RaycastHit { collider = collider, point = ray.GetPoint(distance), distance = distance };
+					hitInfo = new RaycastHit { collider = collider, distance = distance };
 					found = true;
 				}
 			}
