@@ -104,9 +104,10 @@ public class Game
 			case "tap":
 				Need(w, 2);
 				GameObject target = Find(Join(w, 1, w.Length));
-				if (target.GetComponent<TournamentFlag>() != null)
+				TournamentFlag flag = target.GetComponent<TournamentFlag>();
+				if (flag != null)
 				{
-					TapFlag(target.GetComponent<TournamentFlag>());
+					TapFlag(flag);
 				}
 				else
 				{
@@ -442,15 +443,19 @@ public class Game
 				{
 					Print("flag " + n.Path);
 				}
-				else if (c is TimberBuildingController && Ui.Get<Queue<TimberBuilding>>(c, "activeBuildings") != null)
+				else if (c is TimberBuildingController)
 				{
-					// The training tower as the player sees it: what each floor has on which side.
-					List<string> floors = new List<string>();
-					foreach (TimberBuilding floor in Ui.Get<Queue<TimberBuilding>>(c, "activeBuildings"))
+					// The training tower as the player sees it (once it is built): what each floor has on which side.
+					Queue<TimberBuilding> tower = Ui.Get<Queue<TimberBuilding>>(c, "activeBuildings");
+					if (tower != null)
 					{
-						floors.Add(floor.Type.ToString());
+						List<string> floors = new List<string>();
+						foreach (TimberBuilding floor in tower)
+						{
+							floors.Add(floor.Type.ToString());
+						}
+						Print("tower (bottom up): " + string.Join(" | ", floors));
 					}
-					Print("tower (bottom up): " + string.Join(" | ", floors));
 				}
 			}
 		}

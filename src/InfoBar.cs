@@ -73,9 +73,10 @@ public class InfoBar : MonoBehaviour
 			{
 				levelUps--;
 				shown = 0f;
-				LevelText.text = (monster.Level - levelUps).ToString("N0");
-				NextLevelText.text = (monster.Level - levelUps + 1).ToString("N0");
-				MaxLevelText.enabled = monster.Level - levelUps >= monster.MaxLevel;
+				int level = monster.Level - levelUps;
+				LevelText.text = level.ToString("N0");
+				NextLevelText.text = (level + 1).ToString("N0");
+				MaxLevelText.enabled = level >= monster.MaxLevel;
 				LevelText.enabled = NextLevelText.enabled = !MaxLevelText.enabled;
 				statsText.text = monster.GetFormattedStats();
 				monsterPreview.LevelUpMonster();

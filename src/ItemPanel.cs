@@ -48,6 +48,7 @@ public class ItemPanel : MonoBehaviour
 		Item potion = MenuManager.Instance.ItemShopScreen.PotionPrefab;
 		foreach (BattleItemSlot slot in slots)
 		{
+			Button own = slot.GetComponent<Button>();
 			slot.UpdateInfo(monster, enemy);
 			if (potionTutorial && slot.CurrentItem != potion)
 			{
@@ -58,10 +59,10 @@ public class ItemPanel : MonoBehaviour
 					button.interactable = false;
 				}
 			}
-			else if (slot.GetComponent<Button>() != null)
+			else if (own != null)
 			{
 				// The slot's own button, turned off above during the tutorial, answers taps again.
-				slot.GetComponent<Button>().interactable = true;
+				own.interactable = true;
 			}
 		}
 	}
