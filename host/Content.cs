@@ -429,8 +429,8 @@ public partial class Content
 		PotionTutorialAI.WhichTutorial = TutorialInfo.Tutorial.POTION;
 		PotionTutorialAI.TutorialMove = TutorialMove;
 		HealerAI = AI("Healer", 0.6f, 0.6f, 0.8f, 1f, 0.6f);
-		// drinks a potion the first turn it is below 40% health (UseOnTurn out of reach)
-		HealerAI.AIItems.Add(new EnemyAI.AIItem { EnemyItem = HealthPotion, UseWhenFirstBelowHealth = 0.4f, UseOnTurn = 99 });
+		// drinks a potion the first turn it is below 40% health
+		HealerAI.AIItems.Add(new EnemyAI.AIItem { EnemyItem = HealthPotion, UseWhenFirstBelowHealth = 0.4f });
 		ShieldAI = AI("Shield", 1f, 1f, 0.5f, 0.5f);
 		ShieldAI.AIItems.Add(new EnemyAI.AIItem { EnemyItem = ShieldItem, UseWhenFirstBelowHealth = 0f, UseOnTurn = 2 });
 	}

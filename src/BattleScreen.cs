@@ -298,10 +298,11 @@ public class BattleScreen : Menu
 
         this.rampagebar.SetMonster(this.myMonster);
 
-        // Clearing the delegate first stops handlers from stacking when the gauntlet relinks the
+        // Clearing the delegates first stops handlers from stacking when the gauntlet relinks the
         // same player monster for each new enemy. Enemy monsters are new instances, so they start
         // empty.
         this.myMonster.CriticalHitLanded = null;
+        this.myMonster.MoveMissed = null;
 
         this.myMonster.CriticalHitLanded += this.CriticalHitLanded;
         this.enemyMonster.CriticalHitLanded += this.CriticalHitLanded;
@@ -361,7 +362,7 @@ public class BattleScreen : Menu
         {
             foreach (StatusEffectManager.StatusEffects effect in item.EffectOnEnemy)
             {
-                yield return this.StartCoroutine(this.enemyMonster.StatusEffectmanager.PlayStatusEffect(effect, this.myMonster.monsterMaterial));
+                yield return this.StartCoroutine(this.enemyMonster.StatusEffectmanager.PlayStatusEffect(effect, this.enemyMonster.monsterMaterial));
             }
         }
         this.CurrentTurnPhase = TurnPhase.AwaitingInput;
@@ -384,7 +385,7 @@ public class BattleScreen : Menu
         {
             foreach (StatusEffectManager.StatusEffects effect in item.EffectOnMe)
             {
-                yield return this.StartCoroutine(this.enemyMonster.StatusEffectmanager.PlayStatusEffect(effect, this.myMonster.monsterMaterial));
+                yield return this.StartCoroutine(this.enemyMonster.StatusEffectmanager.PlayStatusEffect(effect, this.enemyMonster.monsterMaterial));
             }
         }
         if (item.EffectOnEnemy.Length > 0)
@@ -793,7 +794,6 @@ public class BattleScreen : Menu
         if(enemyMonster.CurrentHealth <= 0 || myMonster.CurrentHealth <= 0) {
             if (myMonster.CurrentHealth <= 0)
             {
-                BattleLog.Instance.SetNextLine(myMonster.CharacterName + " 麻痹了");
                 this.CurrentTurnPhase = TurnPhase.WaitOnRevive;
                 this.revivePanel.gameObject.SetActive(true);
                 BattleLog.Instance.SetNextLine(myMonster.CharacterName + " 麻痹了");
@@ -889,14 +889,13 @@ public class BattleScreen : Menu
             else if (this.CurrentTurnPhase != TurnPhase.WaitOnRevive && this.CurrentTurnPhase != TurnPhase.BattleOver)
             {
                 yield return this.StartCoroutine(this.PlayerTurn(playerMove));
-            }
 
-            // PlayerTurn can itself finish a gauntlet enemy after the enemy moved, so the phase is
-            // checked again after it returns. When the phase was already GauntlettNewEnemy before
-            // PlayerTurn, SpawnNextGauntlettMonster runs twice and skips one enemy level.
-            if (CurrentTurnPhase == TurnPhase.GauntlettNewEnemy)
-            {
-                SpawnNextGauntlettMonster();
+                // PlayerTurn can itself finish a gauntlet enemy after the enemy moved, so the phase
+                // is checked again after it returns.
+                if (CurrentTurnPhase == TurnPhase.GauntlettNewEnemy)
+                {
+                    SpawnNextGauntlettMonster();
+                }
             }
         }
 
@@ -912,6 +911,12 @@ public class BattleScreen : Menu
             {
                 yield return new WaitForEndOfFrame();
             }
+        }
+
+        // A fallen player's turn ends in WaitOnRevive; the revive panel's choice moves it on.
+        if (this.CurrentTurnPhase == TurnPhase.WaitOnRevive)
+        {
+            yield break;
         }
 
         // At 5 HP or less, before the potion tutorial is done, the turn ends in PotionTutorial. In
@@ -1018,6 +1023,16 @@ public class BattleScreen : Menu
             {
                 this.CurrentTurnPhase = TurnPhase.GauntlettNewEnemy;
                 AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.BeatGautletMonster, 1);
+
+                // As at the end of a turn: the next enemy, the perk pick, then input.
+                SpawnNextGauntlettMonster();
+                CurrentTurnPhase = TurnPhase.GauntlettPerkPick;
+                ShowGauntlettPerkPick();
+                while (this.CurrentTurnPhase == TurnPhase.GauntlettPerkPick)
+                {
+                    yield return new WaitForEndOfFrame();
+                }
+                this.CurrentTurnPhase = TurnPhase.AwaitingInput;
             }
             else
             {

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -27,6 +28,9 @@ public class BGMManager : MonoBehaviour
 
     private BGM currentBGM = BGM.NONE;
 
+    // The running fade-out of each track, stopped when that track fades back in.
+    private readonly Dictionary<AudioSource, Coroutine> fadeOuts = new Dictionary<AudioSource, Coroutine>();
+
     public void SwitchBGM(BGM newBGM)
     {
         // Asking for the current track again does nothing, so a playing loop is not restarted.
@@ -35,15 +39,15 @@ public class BGMManager : MonoBehaviour
             switch (currentBGM)
             {
                 case BGM.MENU:
-                    StartCoroutine(FadeOutSound(menuLoop));
+                    fadeOuts[menuLoop] = StartCoroutine(FadeOutSound(menuLoop));
                     break;
 
                 case BGM.BATTLE:
-                    StartCoroutine(FadeOutSound(battleLoop));
+                    fadeOuts[battleLoop] = StartCoroutine(FadeOutSound(battleLoop));
                     break;
 
                 case BGM.REVIVE:
-                    StartCoroutine(FadeOutSound(reviveLoop));
+                    fadeOuts[reviveLoop] = StartCoroutine(FadeOutSound(reviveLoop));
                     break;
             }
 
@@ -62,8 +66,7 @@ public class BGMManager : MonoBehaviour
                     break;
             }
 
-            // Updated immediately, so a switch during a fade fades the new track out while the old
-            // fade may still be running.
+            // Updated immediately; a track that fades back in stops its own fade-out.
             currentBGM = newBGM;
         }
     }
@@ -89,6 +92,11 @@ public class BGMManager : MonoBehaviour
 
     private IEnumerator FadeInSound(AudioSource source)
     {
+        Coroutine fadeOut;
+        if (fadeOuts.TryGetValue(source, out fadeOut) && fadeOut != null)
+        {
+            StopCoroutine(fadeOut);
+        }
         source.volume = 0;
         source.Play();
         float time = 0;

@@ -11,8 +11,11 @@ public class BuyItemPanel : MonoBehaviour
 
     public void DisplayForItem(Item item)
     {
-        // Subscribed on every call while Close unsubscribes only the latest item, so showing a new
-        // item without closing keeps the old handler.
+        // The item shown before, if the panel was not closed, stops closing it.
+        if (this.item != null)
+        {
+            this.item.OnAmountChanged -= AmountChanged;
+        }
         item.OnAmountChanged += AmountChanged;
 
         this.item = item;

@@ -56,6 +56,11 @@ public class CharacterSelectScreen : Menu
 		Monster.MonsterUnlocked += MonsterUnlocked;
 	}
 
+	private void OnDestroy()
+	{
+		Monster.MonsterUnlocked -= MonsterUnlocked;
+	}
+
 	/// <summary>
 	/// Unlock events rebuild the list only while this screen is active.
 	/// </summary>
@@ -286,12 +291,18 @@ public class CharacterSelectScreen : Menu
 		}
 	}
 
+	private GameObject opponentFlash;
+
 	private IEnumerator FlashOpponentType()
 	{
 		yield return new WaitForEndOfFrame();
 		// The copy is reparented under the tutorial while keeping its world position, so it pulses
-		// where the opponent icon sits.
-		GameObject opponentFlash = Instantiate(opponentType.gameObject, opponentType.transform.parent);
+		// where the opponent icon sits. A rebuild replaces the copy of the one before.
+		if (opponentFlash != null)
+		{
+			Destroy(opponentFlash);
+		}
+		opponentFlash = Instantiate(opponentType.gameObject, opponentType.transform.parent);
 		opponentFlash.transform.SetParent(typeTutorial.transform, true);
 		opponentFlash.AddComponent<PulseButton>();
 	}

@@ -13,7 +13,7 @@ public class CurePoisonItem : Item
 
     public override IEnumerator DoAction(Monster monster, Monster opponent)
     {
-        base.DoAction(monster, opponent);
+        yield return MenuManager.Instance.StartCoroutine(base.DoAction(monster, opponent));
 
         monster.RemoveStatus("Poison");
 

@@ -526,8 +526,11 @@ public class EndBattleScreen : Menu
             rematchButton.gameObject.SetActive(true);
             rematchClicked = false;
         }
-
-        doubleCoins.SetActive(true);
+        else
+        {
+            // Only a win pays coins, so only a win offers to double them.
+            doubleCoins.SetActive(true);
+        }
     }
 
     /// <summary>

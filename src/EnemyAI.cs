@@ -55,10 +55,10 @@ public class EnemyAI : MonoBehaviour
     public IEnumerator CalculateMove(BattleScreen battleScreen, Monster monster, Monster enemy)
     {
         // Uses at most one item per turn, the first one in list order that qualifies. Items with
-        // the default UseOnTurn of -1 always qualify, so they are used on the first turn.
+        // the default UseOnTurn of -1 wait for their health threshold alone.
         for (int i = 0; i < AIItems.Count; i++)
         {
-            if (AIItems[i].UseOnTurn <= turn)
+            if (AIItems[i].UseOnTurn != -1 && AIItems[i].UseOnTurn <= turn)
             {
                 yield return monster.StartCoroutine(UseItem(battleScreen, AIItems[i]));
                 break;
@@ -146,9 +146,9 @@ public class EnemyAI : MonoBehaviour
 
     public EnemyAI Clone()
     {
-        // The clone is made with new rather than AddComponent, so it is attached to no GameObject.
+        // The clone is a component of its own new GameObject, as the engine needs for a component.
         // Each item is copied so that removing used items from one list does not change the other.
-        EnemyAI clone = new EnemyAI();
+        EnemyAI clone = new GameObject(this.name).AddComponent<EnemyAI>();
         clone.Name = this.Name;
         clone.Move1Priority = this.Move1Priority;
         clone.Move2Priority = this.Move2Priority;

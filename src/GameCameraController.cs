@@ -53,10 +53,13 @@ public class GameCameraController : MonoBehaviour
 	public Transform DefaultCameraPosition;
 	Transform CurrentCameraTarget;
 	float cameraTurnSpeed = 2f;
+	Coroutine moveCamera;
 
 	public IEnumerator MoveCameraToPosition (CameraPosition cameraPosition, Monster playerMonster, Monster enemyMonster, bool instant = false, Transform newCameraTarget = null, Vector3 moveTarget = default(Vector3), float moveTime = 0)
 	{
-		StopCoroutine ("MoveCamera");
+		if (moveCamera != null) {
+			StopCoroutine (moveCamera);
+		}
 		cameraTurnSpeed = 2f;
 		// Asking for the current position skips the move, but PLAYER_MONSTER_FRONT still starts
 		// MoveCamera below.
@@ -141,7 +144,7 @@ public class GameCameraController : MonoBehaviour
 		}
 
 		if (cameraPosition == CameraPosition.PLAYER_MONSTER_FRONT) {
-			StartCoroutine (MoveCamera (moveTarget, moveTime));
+			moveCamera = StartCoroutine (MoveCamera (moveTarget, moveTime));
 		}
 
 		yield break;
@@ -194,10 +197,17 @@ public class GameCameraController : MonoBehaviour
 		}
 	}
 
+	int shakes;
+	Vector3 shakeOrigin;
+
 	IEnumerator Shake (float strength = 0.1f, float duration = 0.1f)
 	{
-		// The shake offsets cameraTransform, not this transform, and restores it when done.
-		Vector3 originalPos = cameraTransform.localPosition;
+		// The shake offsets cameraTransform, not this transform, and restores it when done. A shake
+		// that starts during another keeps the first one's resting position.
+		if (shakes++ == 0) {
+			shakeOrigin = cameraTransform.localPosition;
+		}
+		Vector3 originalPos = shakeOrigin;
 		float time = duration;
 		while (time > 0) {
 			time -= Time.deltaTime;
@@ -205,6 +215,7 @@ public class GameCameraController : MonoBehaviour
 			yield return new WaitForEndOfFrame ();
 		}
 		cameraTransform.localPosition = originalPos;
+		shakes--;
 
 		yield break;
 	}

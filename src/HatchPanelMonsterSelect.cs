@@ -35,9 +35,9 @@ public class HatchPanelMonsterSelect : HatchPanel {
 		}
 		else
 		{
-			// Unlike the base panel, any golden egg makes the hatch rare, whether or not free eggs
-			// remain.
-			hatchMonsterScreen.SetRare(SaveData.GoldenEggs > 0);
+			// As in the base panel, a golden egg is used only after free eggs run out, and never on
+			// a forced free hatch.
+			hatchMonsterScreen.SetRare(SaveData.GoldenEggs > 0 && !forceFreeHatch && SaveData.FreeEggs <= 0 && SaveData.HatchedFirstMonster);
 			eggChoicePanel.gameObject.SetActive(false);
 			hatchMonsterScreen.gameObject.SetActive(true);
 			hatchMonsterScreen.Show(this);

@@ -58,12 +58,15 @@ public class HealthBar : MonoBehaviour
 	private HealthBarScaler shieldBar;
 	
 	/// <summary>
-	/// Subscribes to HealthChanged on every call with no unsubscribe, so a repeated call for the
-	/// same monster shows each number twice. Bars snap to their values here, and Update animates
-	/// them afterwards.
+	/// Moves the HealthChanged handler from the previous monster to this one, so each number shows
+	/// once. Bars snap to their values here, and Update animates them afterwards.
 	/// </summary>
 	public void SetMonster(Monster monster, Monster opponent)
 	{
+		if (this.monster != null)
+		{
+			this.monster.HealthChanged -= HealthChanged;
+		}
 		this.monster = monster;
 		monster.HealthChanged += HealthChanged;
 		levelTxt.text = monster.Level.ToString("N0");

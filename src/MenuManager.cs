@@ -95,17 +95,19 @@ public class MenuManager : MonoBehaviour
             // Notification times are anchored to noon today, so every reminder below fires at
             // midday on its target day.
             DateTime midDayToday = DateTime.Now.Date.AddHours(12);
+            // After noon today's midday has passed, so the count starts from tomorrow.
+            int passed = DateTime.Now > midDayToday ? 1 : 0;
 
             // Steps from today's weekday forward to Saturday; the +7 keeps the value non-negative
-            // before the modulo, so the result is in 0..6 and is 0 when today is Saturday. For
-            // example, on a Wednesday (3): (6 - 3 + 7) % 7 = 3.
-            int daysUntilSaturday = ((int)DayOfWeek.Saturday - (int)midDayToday.DayOfWeek + 7) % 7;
+            // before the modulo, so the result is in 0..6 and is 0 when today is Saturday (7 in
+            // the afternoon). For example, on a Wednesday (3) morning: (6 - 3 + 7) % 7 = 3.
+            int daysUntilSaturday = ((int)DayOfWeek.Saturday - (int)midDayToday.DayOfWeek - passed + 7) % 7 + passed;
             DateTime saturday = midDayToday.AddDays(daysUntilSaturday);
 
-            // Same formula for Monday and Thursday. On a Wednesday: Monday gives (1 - 3 + 7) % 7 =
-            // 5 and Thursday gives (4 - 3 + 7) % 7 = 1.
-            int daysUntilMonday = ((int)DayOfWeek.Monday - (int)midDayToday.DayOfWeek + 7) % 7;
-            int daysUntilThursday = ((int)DayOfWeek.Thursday - (int)midDayToday.DayOfWeek + 7) % 7;
+            // Same formula for Monday and Thursday. On a Wednesday morning: Monday gives (1 - 3 +
+            // 7) % 7 = 5 and Thursday gives (4 - 3 + 7) % 7 = 1.
+            int daysUntilMonday = ((int)DayOfWeek.Monday - (int)midDayToday.DayOfWeek - passed + 7) % 7 + passed;
+            int daysUntilThursday = ((int)DayOfWeek.Thursday - (int)midDayToday.DayOfWeek - passed + 7) % 7 + passed;
 
             Debug.Log("DAYS UNTIL SATURDAY = " + daysUntilSaturday);
             Debug.Log("DAYS UNTIL MONDAY = " + daysUntilMonday);
@@ -573,14 +575,13 @@ public class MenuManager : MonoBehaviour
 
 
     /// <summary>
-    /// The screen change itself runs after the coroutine's first yield point or later, so calling
-    /// SetTournament after StartCoroutine still takes effect before the screen is shown when
-    /// ShowMenu yields before activating it.
+    /// ShowMenu enables a screen other than the battle before its first yield, so the tournament is
+    /// set first.
     /// </summary>
     public void ShowTournamentCompleteScreen(Tournaments.Tournament tournament)
     {
-        StartCoroutine(ShowMenu(tournamentCompleteScreen));
         tournamentCompleteScreen.SetTournament(tournament);
+        StartCoroutine(ShowMenu(tournamentCompleteScreen));
     }
 
     public void ShowCharacterSelectScreen(Tournaments.Tournament tournament,int roundNumber)

@@ -702,9 +702,9 @@ public class Monster : MonoBehaviour
         int defenceChange = ValueForStat(DefenceCurve, newLevel) - ValueForStat(DefenceCurve, fromLevel);
         int speedChange = ValueForStat(SpeedCurve, newLevel) - ValueForStat(SpeedCurve, fromLevel);
 
-        return "防御力:" + ValueForStat(DefenceCurve, newLevel) + defenceChange + Environment.NewLine +
-               "攻击力:" + ValueForStat(AttackCurve, newLevel) + attackChange + Environment.NewLine +
-               "速度:" + ValueForStat(SpeedCurve, newLevel) + speedChange;
+        return "防御力:" + ValueForStat(DefenceCurve, newLevel) + " +" + defenceChange + Environment.NewLine +
+               "攻击力:" + ValueForStat(AttackCurve, newLevel) + " +" + attackChange + Environment.NewLine +
+               "速度:" + ValueForStat(SpeedCurve, newLevel) + " +" + speedChange;
     }
 
     /// <summary>
@@ -960,7 +960,7 @@ public class Monster : MonoBehaviour
                     movedTo2 = true;
                 }
 
-                if (!playedEnemyParticle && time > move.EnemyHitParticleDelay && enemyEffectHits)
+                if (!playedEnemyParticle && time > move.EnemyHitParticleDelay && enemyEffectHits && moveHits)
                 {
                     playedEnemyParticle = true;
                     for (int i = 0; i < move.EnemyEffectsToPlay.Length; i++)
@@ -1742,9 +1742,11 @@ public class Monster : MonoBehaviour
     /// </summary>
     private void ProcessStatusEffects()
     {
-        for (int i = 0; i < StatusEffects.Count; i++)
+        // A copy is walked, since a poison tick that uses up a shield removes it from the list.
+        List<StatusEffect> effects = new List<StatusEffect>(statusEffects);
+        for (int i = 0; i < effects.Count; i++)
         {
-            StatusEffect statusEffect = statusEffects[i];
+            StatusEffect statusEffect = effects[i];
             if (statusEffect.HealthChange < 0)
             {
                 // The double cast keeps the negation and rounding exact before Ceiling.

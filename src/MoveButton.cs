@@ -101,6 +101,8 @@ public class MoveButton : MonoBehaviour
         if (TargetButton.interactable)
         {
             pressing = true;
+            // An earlier press's timer would read this press's flag.
+            StopAllCoroutines();
             StartCoroutine(ShowInfo());
         }
     }

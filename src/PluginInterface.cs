@@ -376,7 +376,7 @@ public class PluginInterface
 				cachePath = Path.Combine(Application.persistentDataPath, "HouseAds/");
 			}
 
-			for (int i = 0; i < m_AdvertList.Count; i++)
+			for (int i = 0; m_AdvertList != null && i < m_AdvertList.Count; i++)
 			{
 				AVHouseAd ad = m_AdvertList[i];
 				string name = ad.slotId + ad.updateTime + ".png";
@@ -395,7 +395,7 @@ public class PluginInterface
 			{
 				return true;
 			}
-			if (m_XmlSrc == null)
+			if (string.IsNullOrEmpty(m_XmlSrc))
 			{
 				return true;
 			}
@@ -466,7 +466,7 @@ public class PluginInterface
 			}
 
 			m_AdSlots = new List<AVHouseAdSlot>();
-			return n;
+			return GetAdsWithSlotID(slot);
 		}
 
 		/*
@@ -695,12 +695,12 @@ public class PluginInterface
 			name = reader.GetAttribute("x");
 			if (!string.IsNullOrEmpty(name))
 			{
-				ad.x = float.Parse(name);
+				ad.x = float.Parse(name, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			name = reader.GetAttribute("y");
 			if (!string.IsNullOrEmpty(name))
 			{
-				ad.y = float.Parse(name);
+				ad.y = float.Parse(name, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			name = reader.GetAttribute("active");
 			if (name == "1")
@@ -1121,7 +1121,8 @@ public class PluginInterface
 
 		public void VideoComplete(ShowResult zoneId)
 		{
-			if (OnVideoWatched != null)
+			// Only a video watched to the end earns its reward.
+			if (zoneId == ShowResult.Finished && OnVideoWatched != null)
 			{
 				OnVideoWatched(this.m_lastZone);
 			}

@@ -56,7 +56,13 @@ public class PulseButton : MonoBehaviour
 
     public void Click()
     {
-        // Removes the overlay and this component, so the pulse runs only until the first click.
+        // Removes the overlay, this component and its click listener, so the pulse runs only until
+        // the first click.
+        Button button = GetComponent<Button>();
+        if (button != null)
+        {
+            button.onClick.RemoveListener(Click);
+        }
         Destroy(image.gameObject);
         Destroy(this);
     }

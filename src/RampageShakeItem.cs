@@ -14,9 +14,7 @@ public class RampageShakeItem : Item
 
     public override IEnumerator DoAction(Monster monster, Monster opponent)
     {
-        // The base iterator is created but not run, so the base action's body does not execute
-        // here.
-        base.DoAction(monster, opponent);
+        yield return MenuManager.Instance.StartCoroutine(base.DoAction(monster, opponent));
         monster.FillRampage(2);
 
         yield return new WaitForEndOfFrame();

@@ -19,8 +19,7 @@ public class RemoveCoolDownsItem : Item
 
     public override IEnumerator DoAction(Monster monster, Monster opponent)
     {
-        // The base iterator is created but not run, so only the cooldown reset takes effect.
-        base.DoAction(monster, opponent);
+        yield return MenuManager.Instance.StartCoroutine(base.DoAction(monster, opponent));
         monster.Move1.CoolDownLeft = 0;
         monster.Move2.CoolDownLeft = 0;
         monster.Move3.CoolDownLeft = 0;

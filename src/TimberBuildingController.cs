@@ -344,7 +344,7 @@ public class TimberBuildingController : MonoBehaviour
 		if (activeBuildings.Peek ().Type == TimberBuilding.TimberBuildingType.RightObstacle) {
 			Debug.Log("KILL 3");
 			KillMonster (myMonster);
-			KnockDownBuilding (1);
+			KnockDownBuilding (-1);
 		} else {
 			KnockDownBuilding (-1);
 			if ( activeBuildings.Peek ().Type == TimberBuilding.TimberBuildingType.RightObstacle) {

@@ -48,6 +48,11 @@ public class TopBar : MonoBehaviour
         SaveData.PlayerLevelChanged += OnEnable;
     }
 
+    private void OnDestroy()
+    {
+        SaveData.PlayerLevelChanged -= OnEnable;
+    }
+
     public void MoreCoinsPress()
     {
         MenuManager.Instance.ShowIAPScreen();

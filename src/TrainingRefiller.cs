@@ -117,6 +117,7 @@ public class TrainingRefiller : MonoBehaviour {
         lastFreeTrain = DateTime.Parse(PlayerPrefs.GetString("lastFreeTrain", now.ToString()));
         int minutes = (int)(now - lastFreeTrain).TotalMinutes;
         ProcessForTime(minutes);
+        LogClose();
     }
 
     void OnApplicationQuit() {

@@ -15,7 +15,7 @@ public class UVScroll : MonoBehaviour {
 	void Update () {
         if(MaterialInstance != null)
             MaterialInstance.SetVector("_offset", new Vector4(transform.localPosition.x, transform.localPosition.y, 0, 0));
-        else if(!Application.isPlaying)
+        else if(!Application.isPlaying && material != null)
             material.SetVector("_offset", new Vector4(transform.localPosition.x, transform.localPosition.y, 0, 0));
     }
 

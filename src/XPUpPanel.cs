@@ -64,7 +64,7 @@ public class XPUpPanel : MonoBehaviour {
             xpupItem.Purchase1();
         }
         // Depends on SetMonster having been called first, or characterInfoScreen is null.
-        StartCoroutine(this.characterInfoScreen.StartXPUp(xpupItem));
+        this.characterInfoScreen.StartCoroutine(this.characterInfoScreen.StartXPUp(xpupItem));
         // Consumed right after the coroutine starts, so the count drops before the XP animation
         // ends.
         xpupItem.ConsumeOne();
@@ -79,7 +79,7 @@ public class XPUpPanel : MonoBehaviour {
             largeXPUpItem.Purchase1();
         }
         Debug.Log("Stat large up");
-        StartCoroutine(this.characterInfoScreen.StartXPUp(largeXPUpItem));
+        this.characterInfoScreen.StartCoroutine(this.characterInfoScreen.StartXPUp(largeXPUpItem));
         largeXPUpItem.ConsumeOne();
         this.gameObject.SetActive(false);
     }

@@ -11,8 +11,7 @@ public class XmlSerializer
 	
 	
 	/// <summary>
-	/// Writes data as XML, replacing any existing file; returns true once a writer exists, even
-	/// when serializing throws.
+	/// Writes data as XML, replacing any existing file; returns false when serializing throws.
 	/// </summary>
 	public static Boolean Serialize<T>(T data, String path)
 	{
@@ -42,6 +41,7 @@ public class XmlSerializer
                 }
                 catch (Exception)
                 {
+                    return false;
                 }
                 
                 return true;

@@ -170,7 +170,14 @@ public class JobsTests1
 
 		s = g.Do("wait 3", "show");
 		Has(s, "screen StartScreen", "button StartScreen/PlayButton");
-		Assert.True(Array.Find(GameSceneBuilder.Content.BGMManager.GetComponentsInChildren<AudioSource>(), a => a.name == "MenuLoop").isPlaying);
+		AudioSource menuLoop = Array.Find(GameSceneBuilder.Content.BGMManager.GetComponentsInChildren<AudioSource>(), a => a.name == "MenuLoop");
+		Assert.True(menuLoop.isPlaying);
+		// Away and back within the second of a fade: the menu loop plays on.
+		BGMManager.Instance.SwitchBGM(BGMManager.BGM.BATTLE);
+		g.Do("wait 0.5");
+		BGMManager.Instance.SwitchBGM(BGMManager.BGM.MENU);
+		g.Do("wait 2");
+		Assert.True(menuLoop.isPlaying);
 		IAPScreen iap = Game.Find("IAPScreen").GetComponent<IAPScreen>();
 		Assert.Contains(iap.coins1, PluginInterface.products);
 		Assert.Contains(iap.resourceSalePack, PluginInterface.products);
@@ -365,6 +372,14 @@ public class JobsTests1
 		Assert.Contains(log, l => l.Contains("not paid"));
 		Assert.False(Prefab(name).Unlocked);
 		Assert.True(SaveData.ShowAds);
+
+		// With a free egg left, the panel's hatch spends it and keeps the golden egg.
+		SaveData.FreeEggs = 1;
+		SaveData.GoldenEggs = 1;
+		g.Do("tap CharacterSelectSmallButton#3", "wait 3", "back");
+		Assert.Equal(0, SaveData.FreeEggs);
+		Assert.Equal(1, SaveData.GoldenEggs);
+		SaveData.GoldenEggs = 0;
 
 		s = g.Do("tap BaseBar/MapButton", "tap MapScreen/TrainingButton", "tap CharacterSelectButton#1", "wait 1", "show");
 		Has(s, "screen BattleScreen", "panel TrainingTutorial");
@@ -562,7 +577,7 @@ public class JobsTests1
 		g.Do("tap CharacterSelectButton#2", "tap SmashButton");
 		s = Lose(g);
 		Has(s, "panel RevivePanel", "MyHealthBar/Health: 0/68", "ReviveButton/Owned: 0", "ReviveButton/Label: 100 <sprite=0>",
-			"FullReviveButton/Label: 5 <sprite=2>");
+			"FullReviveButton/Label: 5 <sprite=2>", "MoveButton1 (off)");
 
 		int money = SaveData.Money;
 		Assert.True(money >= 100 && SaveData.Gems < 5);
@@ -633,7 +648,7 @@ public class JobsTests1
 		g.Do("tap NormalComplete/ContinueButton", "tap TournamentSlot#2/PlayButton", "wait 3", "tap PauseButton", "tap AbandonButton", "wait 2");
 		s = Rewards(g);
 		Has(s, "Defeat/Label: Defeat", "XpReward/Amount: x40");
-		Lacks(s, "CoinReward", "NormalComplete/ContinueButton");
+		Lacks(s, "CoinReward", "NormalComplete/ContinueButton", "DoubleCoinsButton");
 		Has(s, "TryGauntletButton");
 		Assert.Equal(140, SaveData.Money);
 		int energy = Prefab("Emberpup").EnergyRemaining;

@@ -271,14 +271,10 @@ public class JobsTests2
 		Assert.Equal(15, PlayerPrefs.GetInt("Emberpup energyRemaining"));
 		List<string> log = Logged();
 		g.Do("pause");
-		DateTime noon = DateTime.Today.AddHours(12), saturday = noon;
-		while (saturday.DayOfWeek != DayOfWeek.Saturday)
-		{
-			saturday = saturday.AddDays(1);
-		}
-		Assert.Contains("Saturday = " + saturday, log);
-		Assert.Contains("DAYS UNTIL MONDAY = " + ((8 - (int)noon.DayOfWeek) % 7), log);
-		Assert.Contains("DAYS UNTIL THURSDAY = " + ((11 - (int)noon.DayOfWeek) % 7), log);
+		DateTime noon = DateTime.Today.AddHours(12);
+		Assert.Contains("Saturday = " + noon.AddDays(RulesReminderTests.DaysUntil(noon, DayOfWeek.Saturday)), log);
+		Assert.Contains("DAYS UNTIL MONDAY = " + RulesReminderTests.DaysUntil(noon, DayOfWeek.Monday), log);
+		Assert.Contains("DAYS UNTIL THURSDAY = " + RulesReminderTests.DaysUntil(noon, DayOfWeek.Thursday), log);
 		Assert.True(DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("lastFreeEnergy")) < TimeSpan.FromMinutes(1));
 		Assert.True(DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("lastFreeTrain")) < TimeSpan.FromMinutes(1));
 
@@ -346,6 +342,13 @@ public class JobsTests2
 		Assert.Equal(48, cached.image.width);
 		Assert.Equal("http://studio.example/b", downloaded.adURL);
 		Assert.Equal(64, downloaded.image.width);
+
+		// A cache with no advert in it starts as well.
+		File.WriteAllText(Path.Combine(ads, "advertCache.xml"), "<ads></ads>");
+		g = Start(save);
+		List<string> log = Logged();
+		g.Do("wait 3");
+		Assert.DoesNotContain(log, l => l.Contains("Exception"));
 	}
 
 	[Fact]
@@ -412,6 +415,7 @@ public class JobsTests2
 		string path = Path.Combine(dir, "save.xml");
 		Assert.True(XmlSerializer.Serialize(new Record { Name = "Emberpup", Score = 12 }, path));
 		Assert.True(XmlSerializer.Serialize(new Record { Name = "Blazehound", Score = 3 }, path));
+		Assert.False(XmlSerializer.Serialize(new Record { Name = "Blaze\u0001", Score = 4 }, Path.Combine(dir, "failed.xml")));
 		Record back = XmlSerializer.Deserialize<Record>(path);
 		Assert.Equal("Blazehound", back.Name);
 		Assert.Equal(3, back.Score);

@@ -66,10 +66,11 @@ public class RulesInterstitialTests
 /// <summary>MenuManager.OnApplicationPause: the reminders' days (logged by the game).</summary>
 public class RulesReminderTests
 {
-	static int DaysUntil(DateTime from, DayOfWeek day)
+	/// <summary>Days from today's noon to the next noon on that day that has not passed.</summary>
+	internal static int DaysUntil(DateTime from, DayOfWeek day)
 	{
 		int days = 0;
-		while (from.AddDays(days).DayOfWeek != day)
+		while (from.AddDays(days) < DateTime.Now || from.AddDays(days).DayOfWeek != day)
 		{
 			days++;
 		}

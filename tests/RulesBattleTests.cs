@@ -218,3 +218,74 @@ public class RulesStatusEffectTests
 		Assert.True(Rules.Turn(game, enemy, mine, hit) > 0);
 	}
 }
+
+/// <summary>Turns outside the player's own move: an AI item's health threshold, the gauntlet's next enemy after a fall on the enemy's turn.</summary>
+public class RulesTurnTests
+{
+	static void Monsters(out Monster mine, out Monster enemy)
+	{
+		mine = enemy = null;
+		foreach (Monster m in UnityEngine.Object.FindObjectsOfType<Monster>())
+		{
+			if (m.IsEnemy)
+			{
+				enemy = m;
+			}
+			else if (m.transform.parent != null && m.transform.parent.name == "MyMonsterHolder")
+			{
+				mine = m;
+			}
+		}
+	}
+
+	[Fact]
+	public void AnAIItemWithOnlyAHealthThresholdWaitsForIt()
+	{
+		Game game = Rules.Battle(26, out Monster mine, out Monster enemy);
+		BattleScreen battle = UnityEngine.Object.FindObjectOfType<BattleScreen>();
+		enemy.SetAIControlled(new Tournaments.Tournament.Round { EnemyLevel = enemy.Level, EnemyController = Rules.Content.HealerAI });
+		enemy.StartCoroutine(enemy.PerformAITurn(battle, mine));
+		game.Wait(6);
+		Assert.DoesNotContain("使用了 Potion", game.Show());
+
+		enemy.Hurt(enemy.MaxHealth * 2 / 3);
+		enemy.StartCoroutine(enemy.PerformAITurn(battle, mine));
+		game.Wait(6);
+		Assert.Contains("使用了 Potion", game.Show());
+	}
+
+	[Fact]
+	public void AGauntletEnemyThatFallsOnItsOwnTurnMakesWayForOneNewEnemy()
+	{
+		Game game = Rules.Started(27);
+		PlayerPrefs.SetInt("UnlockedGauntlett", 1);
+		game.Do("tap StartScreen/PlayButton", "tap HatchButton", "wait 3", "tap InfoButton", "tap TopBar/BackButton", "tap StartScreen/PlayButton",
+			"tap GauntletButton", "wait 1", "tap CharacterSelectButton", "tap SmashButton", "wait 4", "tap GauntletInfo/CloseButton");
+		Content c = Rules.Content;
+		for (int round = 1; round <= 2; round++)
+		{
+			// The enemy moves first and its poison finishes it; in round 2 its move also fells the player, who revives.
+			Monsters(out Monster mine, out Monster enemy);
+			mine.StartCoroutine(mine.AddStatusEffect(c.SpeedDown));
+			enemy.StartCoroutine(enemy.AddStatusEffect(c.SpeedUp));
+			enemy.StartCoroutine(enemy.AddStatusEffect(c.Poison));
+			enemy.Hurt(enemy.CurrentHealth - 1);
+			Assert.True(enemy.Speed > mine.Speed);
+			if (round == 2)
+			{
+				mine.Hurt(mine.CurrentHealth - 1);
+				c.Revive.GiveAFreeOne();
+				Assert.Contains("panel RevivePanel", game.Do("tap MoveButton1", "wait 6", "show"));
+				game.Do("tap ReviveButton", "wait 3");
+			}
+			else
+			{
+				game.Do("tap MoveButton1", "wait 6");
+			}
+			Assert.Contains("panel GauntletPerkPanel", game.Show());
+			string s = game.Do("tap Perk1", "wait 3", "show");
+			Assert.Contains("EnemyHealthBar/Level: " + (round + 1), s);
+			Assert.Contains("MoveButton1\n", s);
+		}
+	}
+}
