@@ -222,22 +222,6 @@ public class RulesStatusEffectTests
 /// <summary>Turns outside the player's own move: an AI item's health threshold, the gauntlet's next enemy after a fall on the enemy's turn.</summary>
 public class RulesTurnTests
 {
-	static void Monsters(out Monster mine, out Monster enemy)
-	{
-		mine = enemy = null;
-		foreach (Monster m in UnityEngine.Object.FindObjectsOfType<Monster>())
-		{
-			if (m.IsEnemy)
-			{
-				enemy = m;
-			}
-			else if (m.transform.parent != null && m.transform.parent.name == "MyMonsterHolder")
-			{
-				mine = m;
-			}
-		}
-	}
-
 	[Fact]
 	public void AnAIItemWithOnlyAHealthThresholdWaitsForIt()
 	{
@@ -265,7 +249,7 @@ public class RulesTurnTests
 		for (int round = 1; round <= 2; round++)
 		{
 			// The enemy moves first and its poison finishes it; in round 2 its move also fells the player, who revives.
-			Monsters(out Monster mine, out Monster enemy);
+			Rules.Monsters(out Monster mine, out Monster enemy);
 			mine.StartCoroutine(mine.AddStatusEffect(c.SpeedDown));
 			enemy.StartCoroutine(enemy.AddStatusEffect(c.SpeedUp));
 			enemy.StartCoroutine(enemy.AddStatusEffect(c.Poison));

@@ -20,6 +20,13 @@ public static class Rules
 		Game game = Started(seed);
 		game.Do("tap StartScreen/PlayButton", "tap HatchMonsterScreen/HatchButton", "wait 3", "tap HatchMonsterScreen/InfoButton",
 			"tap CharacterInfoScreen/SmashButton", "wait 4");
+		Monsters(out mine, out enemy);
+		return game;
+	}
+
+	/// <summary>The battle's two monsters: the player's (under MyMonsterHolder) and the enemy.</summary>
+	public static void Monsters(out Monster mine, out Monster enemy)
+	{
 		mine = enemy = null;
 		foreach (Monster m in Object.FindObjectsOfType<Monster>())
 		{
@@ -32,7 +39,6 @@ public static class Rules
 				enemy = m;
 			}
 		}
-		return game;
 	}
 
 	/// <summary>A plain move of the given power: always hits, no crit, no animation, no effects.</summary>
