@@ -99,8 +99,8 @@ public class MenuManager : MonoBehaviour
             int passed = DateTime.Now > midDayToday ? 1 : 0;
 
             // Steps from today's weekday forward to Saturday; the +7 keeps the value non-negative
-            // before the modulo, so the result is in 0..6 and is 0 when today is Saturday (7 in
-            // the afternoon). For example, on a Wednesday (3) morning: (6 - 3 + 7) % 7 = 3.
+            // before the modulo, so the result is in 0..7: 0 on a Saturday morning and 7 on a
+            // Saturday afternoon. For example, on a Wednesday (3) morning: (6 - 3 + 7) % 7 = 3.
             int daysUntilSaturday = ((int)DayOfWeek.Saturday - (int)midDayToday.DayOfWeek - passed + 7) % 7 + passed;
             DateTime saturday = midDayToday.AddDays(daysUntilSaturday);
 
