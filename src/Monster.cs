@@ -95,7 +95,7 @@ public class Monster : MonoBehaviour
 
     private float statMaxLevel = 25f;
 
-    private int aIlevel = 1;
+    private int aiLevel = 1;
 
     private int health = 100;
 
@@ -283,7 +283,7 @@ public class Monster : MonoBehaviour
         {
             if (isAI)
             {
-                return aIlevel;
+                return aiLevel;
             }
 
             int level = PlayerPrefs.GetInt(CharacterName + " Level", 5);
@@ -293,7 +293,7 @@ public class Monster : MonoBehaviour
         {
             if (isAI)
             {
-                aIlevel = value;
+                aiLevel = value;
             }
             else
             {
@@ -1687,13 +1687,13 @@ public class Monster : MonoBehaviour
         }
 
 
-        bool opposingEffect = false;
+        bool hasOpposingEffect = false;
         if (statusEffect.OpposingEffect != null)
         {
-            opposingEffect = HasStatusEffect(statusEffect.OpposingEffect.Name);
+            hasOpposingEffect = HasStatusEffect(statusEffect.OpposingEffect.Name);
         }
 
-        if (!opposingEffect)
+        if (!hasOpposingEffect)
         {
             // A copy is stored so Duration and DamageBlock can count down without changing the
             // source asset.
