@@ -338,7 +338,7 @@ public class Monster : MonoBehaviour
         }
     }
 
-    public float HealthPerc => (float) CurrentHealth / (float) MaxHealth;
+    public float HealthPerc => (float) CurrentHealth / MaxHealth;
 
     /// <summary>
     /// Sum of the remaining DamageBlock of every active status effect; Hurt consumes it before
@@ -1430,7 +1430,7 @@ public class Monster : MonoBehaviour
     {
         if (move.AttackDamage == 0)
         {
-            UnityEngine.Debug.Log("Move is 0");
+            Debug.Log("Move is 0");
             return 0;
         }
 
@@ -1698,7 +1698,7 @@ public class Monster : MonoBehaviour
             // A copy is stored so Duration and DamageBlock can count down without changing the
             // source asset.
             StatusEffect statusEffectInstance =
-                Instantiate(statusEffect, statusEffectmanager.transform, false) as StatusEffect;
+                Instantiate(statusEffect, statusEffectmanager.transform, false);
             statusEffects.Add(statusEffectInstance);
         }
         else
