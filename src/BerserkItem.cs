@@ -7,9 +7,9 @@ public class BerserkItem : Item
     /// <summary>
     /// Refused while the monster already has Berserk, so the effect cannot stack.
     /// </summary>
-    public override bool CanUse(Monster monser, Monster opponent)
+    public override bool CanUse(Monster monster, Monster opponent)
     {
-        return !monser.HasStatusEffect("Berserk");
+        return !monster.HasStatusEffect("Berserk");
     }
 
     public override bool UsableInBattle()

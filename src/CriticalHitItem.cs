@@ -7,9 +7,9 @@ public class CriticalHitItem : Item
     /// <summary>
     /// Refused while CritUp is already active, so the boost cannot stack.
     /// </summary>
-    public override bool CanUse(Monster monser, Monster opponent)
+    public override bool CanUse(Monster monster, Monster opponent)
     {
-        return !monser.HasStatusEffect("CritUp");
+        return !monster.HasStatusEffect("CritUp");
     }
 
     public override bool UsableInBattle()

@@ -6,9 +6,9 @@ public class CurePoisonItem : Item
     /// <summary>
     /// Offered only to a poisoned monster. DoAction removes that one status and nothing else.
     /// </summary>
-    public override bool CanUse(Monster monser, Monster opponent)
+    public override bool CanUse(Monster monster, Monster opponent)
     {
-        return monser.HasStatusEffect("Poison");
+        return monster.HasStatusEffect("Poison");
     }
 
     public override IEnumerator DoAction(Monster monster, Monster opponent)

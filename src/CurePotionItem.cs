@@ -3,9 +3,9 @@ using UnityEngine;
 
 public class CurePotionItem : Item
 {
-    public override bool CanUse(Monster monser, Monster opponent)
+    public override bool CanUse(Monster monster, Monster opponent)
     {
-        return monser.HasNegativeStatusEffect();
+        return monster.HasNegativeStatusEffect();
     }
 
     public override IEnumerator DoAction(Monster monster, Monster opponent)

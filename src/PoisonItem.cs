@@ -7,7 +7,7 @@ public class PoisonItem : Item
 {
     public Sprite PoisonIcon;
 
-    public override bool CanUse(Monster monser, Monster opponent)
+    public override bool CanUse(Monster monster, Monster opponent)
     {
         return !opponent.HasStatusEffect("Poison");
     }

@@ -7,9 +7,9 @@ public class ShieldItem : Item
 {
     public Sprite ShieldIcon;
 
-    public override bool CanUse(Monster monser, Monster opponent)
+    public override bool CanUse(Monster monster, Monster opponent)
     {
-        return !monser.HasStatusEffect("Shield");
+        return !monster.HasStatusEffect("Shield");
     }
 
     public override bool UsableInBattle()
