@@ -34,12 +34,12 @@ public class MoveButton : MonoBehaviour
         };
         entryDown.callback.AddListener((data) => { Pressed((PointerEventData)data); });
         eventTrigger.triggers.Add(entryDown);
-        EventTrigger.Entry entryUp = new EventTrigger.Entry
+        EventTrigger.Entry entryExit = new EventTrigger.Entry
         {
             eventID = EventTriggerType.PointerExit
         };
-        entryUp.callback.AddListener((data) => { Released((PointerEventData)data); });
-        eventTrigger.triggers.Add(entryUp);
+        entryExit.callback.AddListener((data) => { Released((PointerEventData)data); });
+        eventTrigger.triggers.Add(entryExit);
 
         // Collected once, so Text added later is not recolored by Update.
         childText = GetComponentsInChildren<Text>();
@@ -150,21 +150,21 @@ public class MoveButton : MonoBehaviour
     {
         if (!TargetButton.interactable)
         {
-            foreach (Text childText in childText)
+            foreach (Text label in childText)
             {
-                if (childText != CoolDownText)
+                if (label != CoolDownText)
                 {
-                    childText.color = TargetButton.colors.disabledColor;
+                    label.color = TargetButton.colors.disabledColor;
                 }
             }
         }
         else
         {
-            foreach (Text childText in childText)
+            foreach (Text label in childText)
             {
-                if (childText != CoolDownText)
+                if (label != CoolDownText)
                 {
-                    childText.color = ButtonBack.color;
+                    label.color = ButtonBack.color;
                 }
             }
         }
