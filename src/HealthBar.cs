@@ -177,8 +177,8 @@ public class HealthBar : MonoBehaviour
 		float shield = monster.ShieldPerc;
 		hpBar.TargetScale = hp;
 		shieldBar.TargetScale = shield;
-		int shieldTxt = monster.CurrentShield;
-		HealthTxt.text = monster.CurrentHealth + "/" + monster.MaxHealth + (shieldTxt <= 0 ? string.Empty : "(" + (monster.CurrentShield / 2) + ")" );
+		int shieldAmount = monster.CurrentShield;
+		HealthTxt.text = monster.CurrentHealth + "/" + monster.MaxHealth + (shieldAmount <= 0 ? string.Empty : "(" + (monster.CurrentShield / 2) + ")" );
 
 		// Effects without an icon take no slot, effects beyond the slot count are dropped, and the
 		// leftover slots are hidden.
