@@ -4,12 +4,12 @@ using UnityEngine.UI;
 
 public class HealthChange : MonoBehaviour 
 {
-	private Text textMesh;
+	private Text label;
 	private RectTransform rectTransform;
 
 	private void Awake()
 	{
-		textMesh = GetComponentInChildren<Text>();
+		label = GetComponentInChildren<Text>();
 		rectTransform = GetComponent<RectTransform>();
 	}
 
@@ -20,19 +20,19 @@ public class HealthChange : MonoBehaviour
 	{
 		if (rectTransform != null)
 		{
-			if (textMesh == null)
+			if (label == null)
 			{
-				textMesh = GetComponentInChildren<Text>();
+				label = GetComponentInChildren<Text>();
 			}
-			textMesh.text = amount.ToString("N0");
+			label.text = amount.ToString("N0");
 			rectTransform.anchoredPosition = new Vector2(xPos, rectTransform.anchoredPosition.y);
 			if (amount < 0)
 			{
-				textMesh.color = Color.red;
+				label.color = Color.red;
 			}
 			else
 			{
-				textMesh.color = Color.green;
+				label.color = Color.green;
 			}
 			StartCoroutine(Fade ());
 		}
@@ -52,11 +52,11 @@ public class HealthChange : MonoBehaviour
 			time += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 			rectTransform.anchoredPosition += new Vector2(0, Time.deltaTime * 50);
-			Color color = textMesh.color;
+			Color color = label.color;
 			if (time > 0.5)
 			{
 				color.a = 0.5f + (1 - (time * 2));
-				textMesh.color = color;
+				label.color = color;
 			}
 		}
 		rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, startY);
