@@ -20,7 +20,7 @@ public class ReviveItem : Item
         // waiting for it.
         monster.StartCoroutine(base.DoAction(monster, opponent));
         monster.Revive(0.5f);
-        yield return (new UnityEngine.WaitForEndOfFrame());
+        yield return new UnityEngine.WaitForEndOfFrame();
 
 
     }
