@@ -133,17 +133,16 @@ public class BattleScreen : Menu
         List<BattleScreen.GauntlettPerk> possiblePerks = new List<BattleScreen.GauntlettPerk>();
         foreach (var perk in Enum.GetValues(typeof(BattleScreen.GauntlettPerk)))
         {
-            BattleScreen.GauntlettPerk val = (BattleScreen.GauntlettPerk)perk;
-            possiblePerks.Add(val);
+            possiblePerks.Add((BattleScreen.GauntlettPerk)perk);
         }
         BattleScreen.GauntlettPerk[] nextperks = new BattleScreen.GauntlettPerk[3];
 
         for (int i = 0; i < nextperks.Length; i++)
         {
-            int number = UnityEngine.Random.Range(0, possiblePerks.Count);
+            int index = UnityEngine.Random.Range(0, possiblePerks.Count);
 
-            nextperks[i] = possiblePerks[number];
-            possiblePerks.RemoveAt(number);
+            nextperks[i] = possiblePerks[index];
+            possiblePerks.RemoveAt(index);
         }
         return nextperks;
     }
