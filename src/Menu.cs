@@ -8,7 +8,7 @@ public class Menu : MonoBehaviour
 {
 	protected Menu previousMenu;
 
-	public Menu.MenuSettings cameraSettings;
+	public MenuSettings cameraSettings;
 
 	public virtual void MyStart()
 	{
@@ -32,7 +32,7 @@ public class Menu : MonoBehaviour
 
 	public virtual void RemoveFromScreen()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 
 	internal void SetPreviousMenu(Menu previousMenu)
