@@ -273,8 +273,7 @@ public class MenuManager : MonoBehaviour
         Debug.Log("SETUP PURCHASE");
         SetUpPurchases();
 
-        PluginInterface.UnityAdsManager unityAdsI = PluginInterface.UnityAdsInstance;
-        unityAdsI.NoVideoAvailable += NoVideoAvailable;
+        PluginInterface.UnityAdsInstance.NoVideoAvailable += NoVideoAvailable;
 
         // Screens get their active state set before MyStart is called on each one; only the start
         // screen is left active.
@@ -320,7 +319,7 @@ public class MenuManager : MonoBehaviour
         string output = PluginInterface.NativeInstance.FromNotification();
     }
 
-    private void NoVideoAvailable(string obj)
+    private void NoVideoAvailable(string videoId)
     {
         AVMsgBox.Show("No Video Available", "No Video Available");
     }
@@ -497,9 +496,9 @@ public class MenuManager : MonoBehaviour
             {
                 if (response == AVMsgBoxResponse.YES)
                 {
-                    AVMsgBox.Show("Would you rate this game 5 Star?", "Would you rate this game 5 Star?" + Environment.NewLine + "<sprite=4><sprite=4><sprite=4><sprite=4><sprite=4>",AVMsgBoxType.YES_NO,(AVMsgBoxResponse response2) =>
+                    AVMsgBox.Show("Would you rate this game 5 Star?", "Would you rate this game 5 Star?" + Environment.NewLine + "<sprite=4><sprite=4><sprite=4><sprite=4><sprite=4>",AVMsgBoxType.YES_NO,(AVMsgBoxResponse rateResponse) =>
                     {
-                        if (response2 == AVMsgBoxResponse.YES)
+                        if (rateResponse == AVMsgBoxResponse.YES)
                         {
                             PluginInterface.NativeInstance.OpenStoreToRate();
                         }
