@@ -25,14 +25,14 @@ public class SaveData : MonoBehaviour
         {
             // The curve is sampled at the next level; a result of 0 becomes 1 so the level-up loop
             // in PlayerXP always ends.
-            int i = (int)Instance.PlayerLevelXP.Evaluate(PlayerLevel + 1);
-            if (i == 0)
+            int xp = (int)Instance.PlayerLevelXP.Evaluate(PlayerLevel + 1);
+            if (xp == 0)
             {
                 return 1;
             }
             else
             {
-                return i;
+                return xp;
             }
         }
     }
@@ -58,12 +58,12 @@ public class SaveData : MonoBehaviour
     /// </summary>
     public static bool IsNewVersion(string version)
     {
-        var res = PlayerPrefs.GetString("VersionNumber", String.Empty) != version;
-        if (res)
+        var isNew = PlayerPrefs.GetString("VersionNumber", String.Empty) != version;
+        if (isNew)
         {
             PlayerPrefs.SetString("VersionNumber", version);
         }
-        return res;
+        return isNew;
     }
 
     public static void SetVersion(string version)
@@ -352,7 +352,7 @@ public class SaveData : MonoBehaviour
         }
         set
         {
-            PlayerPrefs.SetInt("Notifications", (value) ? 1 : 0);
+            PlayerPrefs.SetInt("Notifications", value ? 1 : 0);
         }
     }
 }
