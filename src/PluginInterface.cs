@@ -678,32 +678,32 @@ public class PluginInterface
 		{
 			AVHouseAd ad = new AVHouseAd();
 
-			String name = reader.GetAttribute("updatetime");
-			if (!string.IsNullOrEmpty(name))
+			String value = reader.GetAttribute("updatetime");
+			if (!string.IsNullOrEmpty(value))
 			{
-				ad.updateTime = Int32.Parse(name);
+				ad.updateTime = Int32.Parse(value);
 			}
 			ad.slotId = reader.GetAttribute("slotid");
 			ad.adURL = reader.GetAttribute("adurl");
 			ad.imageURL = reader.GetAttribute("imgurl");
-			name = reader.GetAttribute("hd");
-			if (name == "true")
+			value = reader.GetAttribute("hd");
+			if (value == "true")
 			{
 				ad.HD = true;
 			}
 
-			name = reader.GetAttribute("x");
-			if (!string.IsNullOrEmpty(name))
+			value = reader.GetAttribute("x");
+			if (!string.IsNullOrEmpty(value))
 			{
-				ad.x = float.Parse(name, System.Globalization.CultureInfo.InvariantCulture);
+				ad.x = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 			}
-			name = reader.GetAttribute("y");
-			if (!string.IsNullOrEmpty(name))
+			value = reader.GetAttribute("y");
+			if (!string.IsNullOrEmpty(value))
 			{
-				ad.y = float.Parse(name, System.Globalization.CultureInfo.InvariantCulture);
+				ad.y = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 			}
-			name = reader.GetAttribute("active");
-			if (name == "1")
+			value = reader.GetAttribute("active");
+			if (value == "1")
 			{
 				ad.active = true;
 			}
@@ -1119,10 +1119,10 @@ public class PluginInterface
 			return Advertisement.IsReady(placementID);
 		}
 
-		public void VideoComplete(ShowResult zoneId)
+		public void VideoComplete(ShowResult result)
 		{
 			// Only a video watched to the end earns its reward.
-			if (zoneId == ShowResult.Finished && OnVideoWatched != null)
+			if (result == ShowResult.Finished && OnVideoWatched != null)
 			{
 				OnVideoWatched(this.m_lastZone);
 			}
