@@ -24,15 +24,15 @@ public class PluginReciver : MonoBehaviour
     }
     public void OnGUI()
     {
-        string text = String.Empty;
+        string label = String.Empty;
         // The label text is rebuilt from every message each OnGUI pass, so the cost grows with the
         // list length.
         foreach (string msg in messages)
         {
-            text += msg + "\n";
+            label += msg + "\n";
         }
         // The label is 600 high starting at 10, so it overlaps the buttons that begin at 500.
-        GUI.Label(new Rect(10f, 10f, Screen.width - 20, 600), text);
+        GUI.Label(new Rect(10f, 10f, Screen.width - 20, 600), label);
         if (GUI.Button(new Rect(10f, 500f, 300f, 100f), "SetUp"))
         {
         }
