@@ -50,11 +50,11 @@ public class LevelUpRewardRenderer : MonoBehaviour
 
 	private void Start()
 	{
-		starburst.SetActive(value: false);
+		starburst.SetActive(false);
 		// Every reward object starts hidden so only the one picked by OpenBox is ever visible.
 		foreach (ItemLink item in rewards)
 		{
-			item.reward.SetActive(value: false);
+			item.reward.SetActive(false);
 		}
 	}
 
@@ -71,40 +71,40 @@ public class LevelUpRewardRenderer : MonoBehaviour
 	/// </summary>
 	internal void OpenBox(int coins, int eggs, int gems, bool randomItem = false)
 	{
-		closedBox.SetActive(value: false);
-		openedBox.SetActive(value: true);
+		closedBox.SetActive(false);
+		openedBox.SetActive(true);
 		sound.Play();
 		for (int i = 0; i < coins; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(coinPrefab, base.transform, false);
-			float num = 200f;
+			GameObject coin = UnityEngine.Object.Instantiate(coinPrefab, transform, false);
+			float force = 200f;
 			// Upward push is 1.3 times the sideways range, so coins always rise (260) while
 			// drifting at most 200 either way.
-			gameObject.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(0f - num, num), num * 1.3f, UnityEngine.Random.Range(0f - num, num));
-			gameObject.GetComponent<Rigidbody>().AddTorque(new Vector3(UnityEngine.Random.Range(0f - num, num), UnityEngine.Random.Range(0f - num, num), UnityEngine.Random.Range(0f - num, num)));
+			coin.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(-force, force), force * 1.3f, UnityEngine.Random.Range(-force, force));
+			coin.GetComponent<Rigidbody>().AddTorque(new Vector3(UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(-force, force)));
 		}
 		for (int j = 0; j < eggs; j++)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(eggPrefab, base.transform, false);
-			float num2 = 100f;
-			gameObject2.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(10f, num2), 400f, UnityEngine.Random.Range(10f, num2));
-			gameObject2.GetComponent<Rigidbody>().AddTorque(new Vector3(UnityEngine.Random.Range(0f - num2, num2), UnityEngine.Random.Range(0f - num2, num2), UnityEngine.Random.Range(0f - num2, num2)));
+			GameObject egg = UnityEngine.Object.Instantiate(eggPrefab, transform, false);
+			float force = 100f;
+			egg.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(10f, force), 400f, UnityEngine.Random.Range(10f, force));
+			egg.GetComponent<Rigidbody>().AddTorque(new Vector3(UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(-force, force)));
 		}
 		for (int k = 0; k < gems; k++)
 		{
-			GameObject gameObject3 = UnityEngine.Object.Instantiate(gemPrefab, base.transform, false);
-			float num3 = -100f;
+			GameObject gem = UnityEngine.Object.Instantiate(gemPrefab, transform, false);
+			float torque = -100f;
 			// Gems spread by index instead of randomly: gem 0 gets x=-50, z=50, gem 2 gets x=-10,
 			// z=90.
-			gameObject3.GetComponent<Rigidbody>().AddForce((float)(-50 + k * 20), 400f, (float)(50 + k * 20));
-			gameObject3.GetComponent<Rigidbody>().AddTorque(new Vector3(UnityEngine.Random.Range(0f - num3, num3), UnityEngine.Random.Range(0f - num3, num3), UnityEngine.Random.Range(0f - num3, num3)));
+			gem.GetComponent<Rigidbody>().AddForce(-50 + k * 20, 400f, 50 + k * 20);
+			gem.GetComponent<Rigidbody>().AddTorque(new Vector3(UnityEngine.Random.Range(-torque, torque), UnityEngine.Random.Range(-torque, torque), UnityEngine.Random.Range(-torque, torque)));
 		}
 		if (randomItem)
 		{
 			// Random.Range with int bounds excludes the upper bound, so any index is valid, but an
 			// empty rewards array would throw here.
 			ItemLink itemLink = rewards[UnityEngine.Random.Range(0, rewards.Length)];
-			itemLink.reward.SetActive(value: true);
+			itemLink.reward.SetActive(true);
 			itemLink.reward.transform.localScale = Vector3.zero;
 			StartCoroutine(ExpandReward(itemLink.reward.transform));
 			itemLink.itemPrefab.GiveAFreeOne();
@@ -122,27 +122,27 @@ public class LevelUpRewardRenderer : MonoBehaviour
 	/// </summary>
 	internal void OpenBox()
 	{
-		closedBox.SetActive(value: false);
-		openedBox.SetActive(value: true);
+		closedBox.SetActive(false);
+		openedBox.SetActive(true);
 		sound.Play();
 		// Int Range excludes 20, so the result is 6..19 times 5: always a multiple of 5 from 30 to
 		// 95.
-		int num = UnityEngine.Random.Range(6, 20) * 5;
-		for (int i = 0; i < num; i++)
+		int coins = UnityEngine.Random.Range(6, 20) * 5;
+		for (int i = 0; i < coins; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(coinPrefab, base.transform, false);
-			float num2 = 200f;
-			gameObject.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(0f - num2, num2), num2 * 1.3f, UnityEngine.Random.Range(0f - num2, num2));
-			gameObject.GetComponent<Rigidbody>().AddTorque(new Vector3(UnityEngine.Random.Range(0f - num2, num2), UnityEngine.Random.Range(0f - num2, num2), UnityEngine.Random.Range(0f - num2, num2)));
+			GameObject coin = UnityEngine.Object.Instantiate(coinPrefab, transform, false);
+			float force = 200f;
+			coin.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(-force, force), force * 1.3f, UnityEngine.Random.Range(-force, force));
+			coin.GetComponent<Rigidbody>().AddTorque(new Vector3(UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(-force, force), UnityEngine.Random.Range(-force, force)));
 		}
 		// Credits exactly the number of coins spawned, so the shown and granted amounts match.
-		SaveData.Money += num;
+		SaveData.Money += coins;
 		ItemLink itemLink = rewards[UnityEngine.Random.Range(0, rewards.Length)];
-		itemLink.reward.SetActive(value: true);
+		itemLink.reward.SetActive(true);
 		itemLink.reward.transform.localScale = Vector3.zero;
 		StartCoroutine(ExpandReward(itemLink.reward.transform));
 		itemLink.itemPrefab.GiveAFreeOne();
-		topText = num.ToString("N0") + " COINS" + Environment.NewLine + "+ " + itemLink.itemPrefab.DisplayName;
+		topText = coins.ToString("N0") + " COINS" + Environment.NewLine + "+ " + itemLink.itemPrefab.DisplayName;
 		starburst.transform.localScale = Vector3.zero;
 		StartCoroutine(ExpandStarBurst());
 	}
