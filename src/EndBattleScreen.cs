@@ -650,24 +650,23 @@ public class EndBattleScreen : Menu
             TrainingAvailableButton.SetActive(false);
         }
 
-        // The 5 here is a fixed display maximum, not read from save data.
-        trainingCapacity.text = SaveData.TrainingLeft + "/" + 5;
+        // The maximum shown is the constant SaveData.maxTraining, not a saved value.
+        trainingCapacity.text = SaveData.TrainingLeft + "/" + SaveData.maxTraining;
 
     }
 
     private void Awake()
     {
         // Subscribes once for the life of this screen, since it is never unsubscribed.
-        UnityAdsManager ad = UnityAdsInstance;
-        ad.OnVideoWatched += VideoWatched;
+        UnityAdsInstance.OnVideoWatched += VideoWatched;
     }
 
     /// <summary>
     /// Matches on the placement name passed in DoubleClick; other rewarded videos are ignored.
     /// </summary>
-    void VideoWatched(string obj)
+    void VideoWatched(string videoId)
     {
-        if (obj.Equals("Double Coins"))
+        if (videoId.Equals("Double Coins"))
         {
             // Pays the stored coin reward again, the amount already given by the reveal, so the
             // total is doubled. The text shows the extra amount before coinReward is doubled;
