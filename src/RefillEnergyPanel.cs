@@ -11,15 +11,14 @@ public class RefillEnergyPanel : MonoBehaviour
 
     private void Awake()
     {
-        PluginInterface.UnityAdsManager adManager = PluginInterface.UnityAdsInstance;
         // Subscribes once in Awake with no matching unsubscribe.
-        adManager.OnVideoWatched += VideoWatched;
+        PluginInterface.UnityAdsInstance.OnVideoWatched += VideoWatched;
     }
 
-    private void VideoWatched(string obj)
+    private void VideoWatched(string videoId)
     {
         // Only the "Refill Energy" placement counts; other rewarded videos are ignored here.
-        if (obj.Equals("Refill Energy"))
+        if (videoId.Equals("Refill Energy"))
         {
             monster.RefillEnergy();
             this.gameObject.SetActive(false);

@@ -45,14 +45,12 @@ public class RevivePanel : MonoBehaviour
 
     void Awake()
     {
-        PluginInterface.UnityAdsManager adManager = PluginInterface.UnityAdsInstance;
         // Both handlers go on the same ads manager instance and are never removed.
-        adManager.OnVideoWatched += VideoWatched;
-        PluginInterface.UnityAdsManager adManager2 = PluginInterface.UnityAdsInstance;
-        adManager2.NoVideoAvailable += NoVideoAvailable;
+        PluginInterface.UnityAdsInstance.OnVideoWatched += VideoWatched;
+        PluginInterface.UnityAdsInstance.NoVideoAvailable += NoVideoAvailable;
     }
 
-    private void NoVideoAvailable(string obj)
+    private void NoVideoAvailable(string videoId)
     {
         // With no video available the countdown starts again from zero, kept where VideoClicked
         // can stop it.
@@ -60,11 +58,11 @@ public class RevivePanel : MonoBehaviour
         StartCoroutine(countdown);
     }
 
-    private void VideoWatched(string obj)
+    private void VideoWatched(string videoId)
     {
         // Only the "Revive" placement revives; usedVideo then hides the video button for the rest
         // of the run.
-        if (obj.Equals("Revive"))
+        if (videoId.Equals("Revive"))
         {
             usedVideo = true;
             battleScreen.ReviveMe(null);
