@@ -102,19 +102,19 @@ public class TimberBuildingController : MonoBehaviour
 
 		buildingsAdded = 0;
 
-		smashParticles = Instantiate(smashParticlesPrefab) as ParticleSystem;
+		smashParticles = Instantiate(smashParticlesPrefab);
 		smashParticles.transform.parent = transform;
 		smashParticles.transform.localPosition = new Vector3(2f, 0.77f, 0f);
 
-		rubbleParticlesBlue = Instantiate(rubbleParticlesBluePrefab) as ParticleSystem;
+		rubbleParticlesBlue = Instantiate(rubbleParticlesBluePrefab);
 		rubbleParticlesBlue.transform.parent = transform;
 		rubbleParticlesBlue.transform.localPosition = new Vector3(0f, 0.77f, 0f);
 
-		rubbleParticlesBrown = Instantiate(rubbleParticlesBrownPrefab) as ParticleSystem;
+		rubbleParticlesBrown = Instantiate(rubbleParticlesBrownPrefab);
 		rubbleParticlesBrown.transform.parent = transform;
 		rubbleParticlesBrown.transform.localPosition = new Vector3(0f, 0.77f, 0f);
 
-		rubbleParticlesGrey = Instantiate(rubbleParticlesGreyPrefab) as ParticleSystem;
+		rubbleParticlesGrey = Instantiate(rubbleParticlesGreyPrefab);
 		rubbleParticlesGrey.transform.parent = transform;
 		rubbleParticlesGrey.transform.localPosition = new Vector3(0f, 0.77f, 0f);
 
@@ -126,7 +126,7 @@ public class TimberBuildingController : MonoBehaviour
 
 		for (int i = 0; i < BuildingPrefabs.Length; i++) {
 			for (int j = 0; j < buildingsInPool; j++) {
-				TimberBuilding building = (TimberBuilding)Instantiate(BuildingPrefabs[i]);
+				TimberBuilding building = Instantiate(BuildingPrefabs[i]);
 				if (building.Type == TimberBuilding.TimberBuildingType.LeftObstacle) {
 					inactiveBuildingsLeft.Add (building);
 				} else if (building.Type == TimberBuilding.TimberBuildingType.RightObstacle) {
@@ -161,7 +161,7 @@ public class TimberBuildingController : MonoBehaviour
 	/// </summary>
 	private void AddBuilding(int pos) {
 		if (tutorial && buildingsAdded < trainingBlankBuildings) {
-			TimberBuilding building = (TimberBuilding)Instantiate(baseBuilding);
+			TimberBuilding building = Instantiate(baseBuilding);
 			building.transform.parent = transform;
 			building.gameObject.SetActive (true);
 			building.transform.localPosition = Vector3.zero + Vector3.up * pos * buildingHeight;
@@ -169,7 +169,7 @@ public class TimberBuildingController : MonoBehaviour
 			buildingsAdded ++;
 		}
 		else if (buildingsAdded < initialBlanks) {
-			TimberBuilding building = (TimberBuilding)Instantiate(baseBuilding);
+			TimberBuilding building = Instantiate(baseBuilding);
 			building.transform.parent = transform;
 			building.gameObject.SetActive (true);
 			building.transform.localPosition = Vector3.zero + Vector3.up * pos * buildingHeight;
