@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class TimberBuilding : MonoBehaviour
 {
-	public TimberBuilding.BuildingColor Color;//building colors determines which sprite is set, from the buildingholder script
+	public BuildingColor Color;//building colors determines which sprite is set, from the buildingholder script
 
 	private float maxFlyAwayTime = 2;//used to dissapear the building when the vehicle hits it 
 	private bool knockAway;
@@ -11,7 +11,7 @@ public class TimberBuilding : MonoBehaviour
 	private float speedMod = 0.1f;//used to control the speed at witch the building flies
 	private float spinSpeed;
 	private float flyAwayTime;
-	public TimberBuilding.TimberBuildingType Type;
+	public TimberBuildingType Type;
 	private Vector3 startRot;
 	private bool enabledOnce;
 	[SerializeField]
