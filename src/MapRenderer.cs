@@ -41,9 +41,8 @@ public class MapRenderer : MonoBehaviour
 		// The first array entry is the initial selection, so tournamentFlags must not be empty.
 		currentFlag = tournamentFlags[0];
 		currentFlag.SetSelected(true);
-		base.transform.position = Vector3.zero;
-		TournamentFlag[] array = tournamentFlags;
-		foreach (TournamentFlag tournamentFlag in array)
+		transform.position = Vector3.zero;
+		foreach (TournamentFlag tournamentFlag in tournamentFlags)
 		{
 			tournamentFlag.SetMap(this);
 		}
@@ -64,7 +63,7 @@ public class MapRenderer : MonoBehaviour
 		case 0:
 		case 2:
 		case 5:
-			return time - (float)(int)time;
+			return time - (int)time;
 		default:
 			return 0f;
 		}
@@ -81,7 +80,7 @@ public class MapRenderer : MonoBehaviour
 		case 1:
 		case 6:
 		case 8:
-			return time - (float)(int)time;
+			return time - (int)time;
 		default:
 			return 0f;
 		}
@@ -97,7 +96,7 @@ public class MapRenderer : MonoBehaviour
 		case 3:
 		case 4:
 		case 7:
-			return time - (float)(int)time;
+			return time - (int)time;
 		default:
 			return 0f;
 		}
@@ -109,38 +108,38 @@ public class MapRenderer : MonoBehaviour
 		// one is selected after.
 		if (currentFlag.LeftTarget != null)
 		{
-			currentFlag.SetSelected(selected: false);
+			currentFlag.SetSelected(false);
 			currentFlag = currentFlag.LeftTarget;
 			if (this.FlagChanged != null)
 			{
 				this.FlagChanged();
 			}
-			currentFlag.SetSelected(selected: true);
+			currentFlag.SetSelected(true);
 		}
 	}
 
 	internal void SetCurrentTournamentFlag(TournamentFlag tournamentFlag)
 	{
-		currentFlag.SetSelected(selected: false);
+		currentFlag.SetSelected(false);
 		currentFlag = tournamentFlag;
 		if (this.FlagChanged != null)
 		{
 			this.FlagChanged();
 		}
-		currentFlag.SetSelected(selected: true);
+		currentFlag.SetSelected(true);
 	}
 
 	public void GoToRightTournament()
 	{
 		if (currentFlag.RightTarget != null)
 		{
-			currentFlag.SetSelected(selected: false);
+			currentFlag.SetSelected(false);
 			currentFlag = currentFlag.RightTarget;
 			if (this.FlagChanged != null)
 			{
 				this.FlagChanged();
 			}
-			currentFlag.SetSelected(selected: true);
+			currentFlag.SetSelected(true);
 		}
 	}
 
@@ -155,9 +154,9 @@ public class MapRenderer : MonoBehaviour
 		{
 			// Walks backwards so the last assignment is the lowest-index incomplete tournament. If
 			// all are complete the target stays null and the selection is left unchanged.
-			for (int num = tournamentFlags.Length - 1; num >= 0; num--)
+			for (int i = tournamentFlags.Length - 1; i >= 0; i--)
 			{
-				Tournaments.Tournament tournament = Tournaments.Instance.TournamentList[tournamentFlags[num].GetTournamentID()];
+				Tournaments.Tournament tournament = Tournaments.Instance.TournamentList[tournamentFlags[i].GetTournamentID()];
 				if (!tournament.Completed)
 				{
 					targetTournament = tournament;
@@ -166,9 +165,8 @@ public class MapRenderer : MonoBehaviour
 		}
 		if (targetTournament != null)
 		{
-			currentFlag.SetSelected(selected: false);
-			TournamentFlag[] array = tournamentFlags;
-			foreach (TournamentFlag tournamentFlag in array)
+			currentFlag.SetSelected(false);
+			foreach (TournamentFlag tournamentFlag in tournamentFlags)
 			{
 				// No break, so if several flags share a tournament the last match wins and
 				// FlagChanged fires once per match.
@@ -183,7 +181,7 @@ public class MapRenderer : MonoBehaviour
 			}
 			// Centres the world on the chosen flag immediately instead of easing there.
 			worldHolder.localPosition = -currentFlag.transform.localPosition;
-			currentFlag.SetSelected(selected: true);
+			currentFlag.SetSelected(true);
 		}
 		if (panToNextTournament && currentFlag.RightTarget != null)
 		{
@@ -191,13 +189,13 @@ public class MapRenderer : MonoBehaviour
 			// Waits one second after ExtendPath before moving the selection on, leaving time for
 			// the path to show.
 			yield return new WaitForSeconds(1f);
-			currentFlag.SetSelected(selected: false);
+			currentFlag.SetSelected(false);
 			currentFlag = currentFlag.RightTarget;
 			if (this.FlagChanged != null)
 			{
 				this.FlagChanged();
 			}
-			currentFlag.SetSelected(selected: true);
+			currentFlag.SetSelected(true);
 		}
 	}
 
@@ -213,8 +211,8 @@ public class MapRenderer : MonoBehaviour
 			// The first event only records lastPosition; movement is applied from the second event
 			// on. Dividing by Screen.width makes a full-width swipe move 20 units whatever the
 			// resolution.
-			Vector2 vector = (eventData.position - lastPosition) / Screen.width * 20f;
-			worldHolder.Translate(vector.x, 0f, vector.y);
+			Vector2 delta = (eventData.position - lastPosition) / Screen.width * 20f;
+			worldHolder.Translate(delta.x, 0f, delta.y);
 			// Map limits apply to local z only; x is never clamped here.
 			if (worldHolder.transform.localPosition.z < minMapY)
 			{
@@ -242,24 +240,23 @@ public class MapRenderer : MonoBehaviour
 
 	private void UpdateNearestFlag()
 	{
-		TournamentFlag tournamentFlag = currentFlag;
+		TournamentFlag nearest = currentFlag;
 		// Starting from the current flag's distance means a tie keeps the current selection.
 		float offset = GetFlagOffset(cameraHolder, currentFlag.transform);
-		TournamentFlag[] array = tournamentFlags;
-		foreach (TournamentFlag tournamentFlag2 in array)
+		foreach (TournamentFlag tournamentFlag in tournamentFlags)
 		{
-			float flagOffset = GetFlagOffset(cameraHolder, tournamentFlag2.transform);
+			float flagOffset = GetFlagOffset(cameraHolder, tournamentFlag.transform);
 			if (flagOffset < offset)
 			{
 				offset = flagOffset;
-				tournamentFlag = tournamentFlag2;
+				nearest = tournamentFlag;
 			}
 		}
-		if (tournamentFlag != currentFlag)
+		if (nearest != currentFlag)
 		{
-			currentFlag.SetSelected(selected: false);
-			currentFlag = tournamentFlag;
-			currentFlag.SetSelected(selected: true);
+			currentFlag.SetSelected(false);
+			currentFlag = nearest;
+			currentFlag.SetSelected(true);
 			if (this.FlagChanged != null)
 			{
 				this.FlagChanged();
@@ -285,9 +282,9 @@ public class MapRenderer : MonoBehaviour
 	/// </summary>
 	private float GetFlagOffset(Transform origin, Transform target)
 	{
-		Vector3 position = target.position;
-		Vector3 position2 = cameraFocusPoint.position;
-		return (position2 - position).magnitude;
+		Vector3 targetPosition = target.position;
+		Vector3 focusPosition = cameraFocusPoint.position;
+		return (focusPosition - targetPosition).magnitude;
 	}
 
 	public void EndDrag(PointerEventData eventData)
@@ -301,9 +298,9 @@ public class MapRenderer : MonoBehaviour
 		{
 			// Moves a deltaTime fraction of the remaining gap each frame, so it eases in and slows
 			// as it nears the flag.
-			Vector3 vector = CurrentFlag.transform.position - cameraHolder.position;
-			float x = worldHolder.position.x - vector.x * Time.deltaTime;
-			float z = worldHolder.position.z - vector.z * Time.deltaTime;
+			Vector3 gap = CurrentFlag.transform.position - cameraHolder.position;
+			float x = worldHolder.position.x - gap.x * Time.deltaTime;
+			float z = worldHolder.position.z - gap.z * Time.deltaTime;
 			worldHolder.position = new Vector3(x, worldHolder.transform.position.y, z);
 		}
 	}
