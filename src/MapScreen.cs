@@ -83,50 +83,48 @@ public class MapScreen : Menu
 				trigger.callback.RemoveAllListeners();
 				trigger.callback.AddListener(delegate(BaseEventData data)
 				{
-					OnDrag((PointerEventData)(object)data);
+					OnDrag((PointerEventData)data);
 				});
 				break;
 			}
 		}
-		foreach (EventTrigger.Entry trigger2 in eventTrigger.triggers)
+		foreach (EventTrigger.Entry trigger in eventTrigger.triggers)
 		{
-			if (trigger2.eventID == EventTriggerType.EndDrag)
+			if (trigger.eventID == EventTriggerType.EndDrag)
 			{
-				trigger2.callback.RemoveAllListeners();
-				trigger2.callback.AddListener(delegate(BaseEventData data)
+				trigger.callback.RemoveAllListeners();
+				trigger.callback.AddListener(delegate(BaseEventData data)
 				{
-					EndDrag((PointerEventData)(object)data);
+					EndDrag((PointerEventData)data);
 				});
 				break;
 			}
 		}
-		foreach (EventTrigger.Entry trigger3 in eventTrigger.triggers)
+		foreach (EventTrigger.Entry trigger in eventTrigger.triggers)
 		{
-			if (trigger3.eventID == EventTriggerType.PointerDown)
+			if (trigger.eventID == EventTriggerType.PointerDown)
 			{
-				trigger3.callback.RemoveAllListeners();
-				trigger3.callback.AddListener(delegate(BaseEventData data)
+				trigger.callback.RemoveAllListeners();
+				trigger.callback.AddListener(delegate(BaseEventData data)
 				{
-					MapClicked((PointerEventData)(object)data);
+					MapClicked((PointerEventData)data);
 				});
 				break;
 			}
 		}
-		PluginInterface.UnityAdsManager uai = PluginInterface.UnityAdsInstance;
 		// Ad callbacks are added here but not removed in this class.
-		uai.OnVideoWatched = (Action<string>)Delegate.Combine(uai.OnVideoWatched, new Action<string>(VideoWatched));
-		PluginInterface.UnityAdsManager uai2 = PluginInterface.UnityAdsInstance;
-		uai2.NoVideoAvailable = (Action<string>)Delegate.Combine(uai2.NoVideoAvailable, new Action<string>(NoVideoAvailable));
+		PluginInterface.UnityAdsInstance.OnVideoWatched += VideoWatched;
+		PluginInterface.UnityAdsInstance.NoVideoAvailable += NoVideoAvailable;
 	}
 
-	private void NoVideoAvailable(string obj)
+	private void NoVideoAvailable(string placement)
 	{
 	}
 
-	private void VideoWatched(string obj)
+	private void VideoWatched(string placement)
 	{
 		// Only the "Train" placement, which TrainingVideoClicked requests, opens training.
-		if (obj.Equals("Train"))
+		if (placement.Equals("Train"))
 		{
 			MenuManager.Instance.ShowCharacterSelectScreenForTraining();
 		}
@@ -139,12 +137,11 @@ public class MapScreen : Menu
 		// so map state does not carry over except the stored target.
 		mapRenderer = UnityEngine.Object.Instantiate(mapRendererPrefab);
 		mapRenderer.SetDefaultTournament(targetTournament, panToNextTournament);
-		MapRenderer obj = mapRenderer;
-		obj.FlagChanged = (Action)Delegate.Combine(obj.FlagChanged, new Action(FlagChanged));
+		mapRenderer.FlagChanged += FlagChanged;
 		UpdateDisplayInfo();
 		gauntlettButton.gameObject.SetActive(SaveData.UnlockedGauntlett);
-		gauntlettButtonImage.color = ((!SaveData.UnlockedGauntlett) ? Color.gray : Color.white);
-		gauntlettLock.SetActive(value: false);
+		gauntlettButtonImage.color = (!SaveData.UnlockedGauntlett ? Color.gray : Color.white);
+		gauntlettLock.SetActive(false);
 		TrainingRefresh();
 		TrainingRefiller.TrainingRefresh += TrainingRefresh;
 	}
@@ -157,8 +154,8 @@ public class MapScreen : Menu
 	{
 		if (SaveData.TrainingLeft > 0)
 		{
-			TrainingAvailableButton.SetActive(value: true);
-			TrainingVideoButton.SetActive(value: false);
+			TrainingAvailableButton.SetActive(true);
+			TrainingVideoButton.SetActive(false);
 			if (TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.TAP_TRAIN))
 			{
 				trainPulse.enabled = false;
@@ -170,11 +167,11 @@ public class MapScreen : Menu
 		}
 		else
 		{
-			TrainingVideoButton.SetActive(value: true);
-			TrainingAvailableButton.SetActive(value: false);
+			TrainingVideoButton.SetActive(true);
+			TrainingAvailableButton.SetActive(false);
 		}
 		// The displayed capacity is always out of 5.
-		trainingCapacity.text = SaveData.TrainingLeft + "/" + 5;
+		trainingCapacity.text = SaveData.TrainingLeft + "/" + SaveData.maxTraining;
 	}
 
 	public override void MyDisable()
@@ -242,48 +239,47 @@ public class MapScreen : Menu
 		tournamentNameText.text = tournament.Name;
 		// Starts at int.MaxValue and 0 so any rounds replace them; with no rounds the text shows
 		// the starting values.
-		int num = int.MaxValue;
-		int num2 = 0;
-		Tournaments.Tournament.Round[] rounds = tournament.Rounds;
-		foreach (Tournaments.Tournament.Round round in rounds)
+		int minXP = int.MaxValue;
+		int maxXP = 0;
+		foreach (Tournaments.Tournament.Round round in tournament.Rounds)
 		{
-			if (round.XPReward < num)
+			if (round.XPReward < minXP)
 			{
-				num = round.XPReward;
+				minXP = round.XPReward;
 			}
-			if (round.XPReward > num2)
+			if (round.XPReward > maxXP)
 			{
-				num2 = round.XPReward;
+				maxXP = round.XPReward;
 			}
 		}
-		tournamentRewardText.text = "Reward: " + num + "-" + num2 + "XP";
+		tournamentRewardText.text = "Reward: " + minXP + "-" + maxXP + "XP";
 		for (int j = 0; j < roundSlots.Length; j++)
 		{
 			roundSlots[j].SetRound(tournament, j);
 		}
-		bool flag = false;
+		bool locked = false;
 		// The first tournament (no left neighbour) is never locked. Others lock if the left one is
 		// unfinished or this one is not playable, unless AlwaysUnlocked.
 		if (mapRenderer.CurrentFlag.LeftTarget != null)
 		{
-			Tournaments.Tournament tournament2 = Tournaments.Instance.TournamentList[mapRenderer.CurrentFlag.LeftTarget.GetTournamentID()];
-			Tournaments.Tournament tournament3 = Tournaments.Instance.TournamentList[mapRenderer.CurrentFlag.GetTournamentID()];
-			if (!tournament2.Completed || !tournament3.Playable)
+			Tournaments.Tournament leftTournament = Tournaments.Instance.TournamentList[mapRenderer.CurrentFlag.LeftTarget.GetTournamentID()];
+			Tournaments.Tournament currentTournament = Tournaments.Instance.TournamentList[mapRenderer.CurrentFlag.GetTournamentID()];
+			if (!leftTournament.Completed || !currentTournament.Playable)
 			{
-				if (!tournament3.AlwaysUnlocked)
+				if (!currentTournament.AlwaysUnlocked)
 				{
-					flag = true;
+					locked = true;
 				}
 			}
 		}
-		if (flag)
+		if (locked)
 		{
-			tournamentLocked.SetActive(value: true);
+			tournamentLocked.SetActive(true);
 			smashButton.interactable = false;
 		}
 		else
 		{
-			tournamentLocked.SetActive(value: false);
+			tournamentLocked.SetActive(false);
 			smashButton.interactable = true;
 		}
 		leftButton.interactable = mapRenderer.CanLeft();
@@ -319,7 +315,7 @@ public class MapScreen : Menu
 	{
 		if (SaveData.TrainingLeft > 0)
 		{
-			trainingCapacity.text = SaveData.TrainingLeft + "/" + 5;
+			trainingCapacity.text = SaveData.TrainingLeft + "/" + SaveData.maxTraining;
 			MenuManager.Instance.ShowCharacterSelectScreenForTraining();
 		}
 	}
