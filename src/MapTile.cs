@@ -12,20 +12,20 @@ public class MapTile : MonoBehaviour
 
 	private void Awake()
 	{
-		startPosition = base.transform.position;
+		startPosition = transform.position;
 	}
 
 	private void Update()
 	{
-		if (base.transform.position.x > ParallaxWidth)
+		if (transform.position.x > ParallaxWidth)
 		{
 			// Checks world x but shifts local x; these only match when the parent is unscaled and
 			// unrotated.
-			base.transform.localPosition -= new Vector3(ParallaxWidth * 2f, 0f, 0f);
+			transform.localPosition -= new Vector3(ParallaxWidth * 2f, 0f, 0f);
 		}
-		else if (base.transform.position.x < 0f - ParallaxWidth)
+		else if (transform.position.x < -ParallaxWidth)
 		{
-			base.transform.localPosition += new Vector3(ParallaxWidth * 2f, 0f, 0f);
+			transform.localPosition += new Vector3(ParallaxWidth * 2f, 0f, 0f);
 		}
 	}
 }
