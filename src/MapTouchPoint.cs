@@ -31,14 +31,14 @@ public class MapTouchPoint : MonoBehaviour
 				{
 					// MeshFilter.mesh gives this object its own mesh instance, so recolouring does
 					// not affect others sharing the asset.
-					mesh = base.GetComponent<MeshFilter>().mesh;
+					mesh = GetComponent<MeshFilter>().mesh;
 				}
-				Color[] array = new Color[mesh.vertices.Length];
-				for (int i = 0; i < array.Length; i++)
+				Color[] colors = new Color[mesh.vertices.Length];
+				for (int i = 0; i < colors.Length; i++)
 				{
-					array[i] = value;
+					colors[i] = value;
 				}
-				mesh.colors = array;
+				mesh.colors = colors;
 			}
 		}
 	}
@@ -47,7 +47,7 @@ public class MapTouchPoint : MonoBehaviour
 	{
 		MeshColor = meshColor;
 		// Forces layer 11 so touch raycasts can filter on it.
-		base.gameObject.layer = 11;
-		base.transform.localScale = Scale;
+		gameObject.layer = 11;
+		transform.localScale = Scale;
 	}
 }
