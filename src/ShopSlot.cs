@@ -46,7 +46,7 @@ public class ShopSlot : MonoBehaviour
 		amountOwnedText.text = "" + item.AmountOwned;
 		// TMP sprite tag picks the currency icon: index 0 when priced in coins, index 2 when
 		// priced in gems.
-		singleButtonText.text = item.Cost.ToString() + ((!item.CostsGems) ? " <sprite=0>" : " <sprite=2>");
+		singleButtonText.text = item.Cost.ToString() + (!item.CostsGems ? " <sprite=0>" : " <sprite=2>");
 	}
 
 
