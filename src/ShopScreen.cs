@@ -49,8 +49,8 @@ public class ShopScreen : Menu
             // listed.
             if (itemPrefab.PlayerLevelNeeded <= SaveData.PlayerLevel)
             {
-                ShopSlot b = Instantiate<ShopSlot>(shopSlotPrefab, scrollHolder, false);
-                b.SetItem(itemPrefab);
+                ShopSlot slot = Instantiate<ShopSlot>(shopSlotPrefab, scrollHolder, false);
+                slot.SetItem(itemPrefab);
             }
         }
     }
