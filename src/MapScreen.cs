@@ -117,14 +117,14 @@ public class MapScreen : Menu
 		PluginInterface.UnityAdsInstance.NoVideoAvailable += NoVideoAvailable;
 	}
 
-	private void NoVideoAvailable(string placement)
+	private void NoVideoAvailable(string videoId)
 	{
 	}
 
-	private void VideoWatched(string placement)
+	private void VideoWatched(string videoId)
 	{
 		// Only the "Train" placement, which TrainingVideoClicked requests, opens training.
-		if (placement.Equals("Train"))
+		if (videoId.Equals("Train"))
 		{
 			MenuManager.Instance.ShowCharacterSelectScreenForTraining();
 		}
